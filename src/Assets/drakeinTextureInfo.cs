@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class drakeinTextureInfo
+{
+	
+  public static SCRTextureFile textureInfo = new SCRTextureFile(SCRTextureFile.SCRTextureFormat.RGBA32, 512, 512,  new Vector2(0,0), new Vector2(1,1));
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class level2jTextureInfo
+{
+	
+  public static SCRTextureFile textureInfo = new SCRTextureFile(SCRTextureFile.SCRTextureFormat.RGBA32, 1024, 640,  new Vector2(0,0.375f), new Vector2(1,1));
+}
