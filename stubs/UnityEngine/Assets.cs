@@ -72,6 +72,8 @@ namespace UnityEngine
 		// A component added to a placeholder comes as the prefab held it: its unset public asset fields are blank assets.
 		internal static void FillAssetFields(Component c)
 		{
+			AudioSource a = c as AudioSource;
+			if (a != null && a.clip == null) a.clip = (AudioClip)Get(c.gameObject.name, typeof(AudioClip));
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.IsInitOnly) continue;
@@ -163,7 +165,8 @@ namespace UnityEngine
 			root.name = srcGo.name + "(Clone)";
 			foreach (KeyValuePair<Object, Object> p in map)
 				if (p.Key is Component) CopyFields((Component)p.Key, (Component)p.Value, map);
-			if (placed) { root.transform.m_localPosition = position; root.transform.m_localRotation = rotation; }
+			if (!placed) { position = srcGo.transform.position; rotation = srcGo.transform.rotation; }
+			root.transform.m_localPosition = position; root.transform.m_localRotation = rotation;
 			if (root.activeInHierarchy) Engine.AwakeHierarchy(root);
 			return map[original];
 		}

@@ -294,7 +294,7 @@ namespace UnityEngine
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine co = new Coroutine();
-			co.m_routine = routine; co.m_owner = owner;
+			co.m_routine = routine; co.m_owner = owner; co.m_frame = s_frame;
 			s_coroutines.Add(co);
 			Step(co);
 			return co;
@@ -328,7 +328,7 @@ namespace UnityEngine
 				if (co.m_done) continue;
 				if (co.m_owner.m_destroyed) { co.m_done = true; continue; }
 				if (!co.m_owner.gameObject.activeInHierarchy) continue;
-				if (Ready(co.m_wait)) Step(co);
+				if (co.m_frame < s_frame && Ready(co.m_wait)) { co.m_frame = s_frame; Step(co); }
 			}
 			s_coroutines.RemoveAll(c => c.m_done);
 		}

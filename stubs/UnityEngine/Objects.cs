@@ -248,7 +248,7 @@ namespace UnityEngine
 		internal MonoBehaviour m_owner;
 		internal object m_wait;
 		internal bool m_done;
-		internal Coroutine m_child;
+		internal int m_frame;
 	}
 
 	public class YieldInstruction { }

@@ -150,11 +150,22 @@ namespace UnityEngine
 
 	public sealed class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
+		Mesh m_sharedMesh;
+		// A placeholder's filter holds a blank mesh, as the missing model's did.
+		public Mesh sharedMesh
+		{
+			get
+			{
+				if (m_sharedMesh == null && gameObject != null && gameObject.m_placeholder) { m_sharedMesh = new Mesh(); m_sharedMesh.name = gameObject.name; }
+				return m_sharedMesh;
+			}
+			set { m_sharedMesh = value; }
+		}
 		public Mesh mesh
 		{
 			get
 			{
+				if (sharedMesh == null) return null;
 				if (sharedMesh != null && !m_instanced) { sharedMesh = (Mesh)sharedMesh.CloneAsset(); m_instanced = true; }
 				return sharedMesh;
 			}
@@ -172,18 +183,24 @@ namespace UnityEngine
 
 		public bool isVisible { get { return m_visible; } }
 
+		// A placeholder's renderer holds a blank material, as the missing model's did.
+		void PlaceholderMaterial()
+		{
+			if (m_materials.Length == 0 && gameObject != null && gameObject.m_placeholder)
+				m_materials = new Material[] { new Material((Shader)Placeholders.Get("Diffuse", typeof(Shader))) };
+		}
+
 		public Material sharedMaterial
 		{
-			get { return m_materials.Length > 0 ? m_materials[0] : null; }
+			get { PlaceholderMaterial(); return m_materials.Length > 0 ? m_materials[0] : null; }
 			set { if (m_materials.Length == 0) m_materials = new Material[1]; m_materials[0] = value; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_materials.Clone(); } set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); } }
+		public Material[] sharedMaterials { get { PlaceholderMaterial(); return (Material[])m_materials.Clone(); } set { m_materials = value == null ? new Material[0] : (Material[])value.Clone(); } }
 		public Material material
 		{
 			get
 			{
-				if (m_materials.Length == 0 && gameObject.m_placeholder)
-					m_materials = new Material[] { new Material((Shader)Placeholders.Get("Diffuse", typeof(Shader))) };
+				PlaceholderMaterial();
 				Instance();
 				return m_materials.Length > 0 ? m_materials[0] : null;
 			}
@@ -193,8 +210,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (m_materials.Length == 0 && gameObject.m_placeholder)
-					m_materials = new Material[] { new Material((Shader)Placeholders.Get("Diffuse", typeof(Shader))) };
+				PlaceholderMaterial();
 				Instance();
 				return (Material[])m_materials.Clone();
 			}
