@@ -19,7 +19,8 @@ namespace UnityEngine
 
 		internal static int s_frame;
 		internal static bool s_quit;
-		internal static float s_time, s_realtime;
+		internal static double s_time;
+		internal static float s_realtime { get { return (float)(s_frame / 60.0); } }
 		internal static List<GameObject> s_objects = new List<GameObject>();
 		internal static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		internal static List<Collider> s_colliders = new List<Collider>();
@@ -35,7 +36,7 @@ namespace UnityEngine
 		// Back to a fresh player: no objects, time 0, default input, seeded random.
 		public static void Reset()
 		{
-			s_frame = 0; s_quit = false; s_time = 0; s_realtime = 0;
+			s_frame = 0; s_quit = false; s_time = 0;
 			s_objects.Clear(); s_behaviours.Clear(); s_colliders.Clear(); s_renderers.Clear();
 			s_cameras.Clear(); s_animations.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_overlaps.Clear();
 			s_pendingScene = -1; s_pendingOp = null;
@@ -79,8 +80,7 @@ namespace UnityEngine
 		{
 			s_frame++;
 			Time.deltaTime = FrameTime * Time.timeScale;
-			s_time += Time.deltaTime;
-			s_realtime += FrameTime;
+			s_time += FrameTime * (double)Time.timeScale;
 
 			if (s_pendingScene >= 0)
 			{
@@ -338,7 +338,7 @@ namespace UnityEngine
 		{
 			if (obj.m_pendingDestroy && t <= 0) return;
 			if (t <= 0) obj.m_pendingDestroy = true;
-			s_destroyQueue.Add(new KeyValuePair<Object, float>(obj, s_time + t));
+			s_destroyQueue.Add(new KeyValuePair<Object, float>(obj, (float)s_time + t));
 		}
 
 		static void ProcessDestroys()
@@ -346,7 +346,7 @@ namespace UnityEngine
 			if (s_destroyQueue.Count == 0) return;
 			List<KeyValuePair<Object, float>> now = new List<KeyValuePair<Object, float>>();
 			List<KeyValuePair<Object, float>> later = new List<KeyValuePair<Object, float>>();
-			foreach (var e in s_destroyQueue) (e.Value <= s_time + 1e-6f ? now : later).Add(e);
+			foreach (var e in s_destroyQueue) (e.Value <= (float)s_time + 1e-4f ? now : later).Add(e);
 			s_destroyQueue = later;
 			foreach (var e in now) if (!e.Key.m_destroyed) DestroyNow(e.Key);
 		}
@@ -478,7 +478,7 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime;
-		public static float time { get { return Engine.s_time; } }
+		public static float time { get { return (float)Engine.s_time; } }
 		public static float realtimeSinceStartup { get { return Engine.s_realtime; } }
 		public static int frameCount { get { return Engine.s_frame; } }
 	}
