@@ -43,7 +43,7 @@ namespace UnityEngine
 				return NewPrefab(name).Get(t, true);
 			}
 			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(64, 64);
-			else if (type == typeof(RenderTexture)) o = new RenderTexture(Screen.width, Screen.height, 16);
+			else if (type == typeof(RenderTexture)) o = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.Default);
 			else if (type == typeof(Material)) o = new Material((Shader)Get(name, typeof(Shader)));
 			else if (type == typeof(Shader) || type == typeof(AudioClip) || type == typeof(Mesh) || type == typeof(TextAsset) || type == typeof(AnimationClip))
 				o = (Object)Activator.CreateInstance(type, true);
@@ -202,7 +202,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsNotSerialized || f.IsInitOnly) continue;
-					if (!engine && !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+					if (!engine && !f.IsPublic) continue;
 					if (!engine && !Serializable(f.FieldType)) continue;
 					f.SetValue(dst, CopyValue(f.GetValue(src), map, engine, 0));
 				}
@@ -252,7 +252,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				if (f.IsNotSerialized) continue;
-				if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || !Serializable(f.FieldType)) continue;
+				if (!f.IsPublic || !Serializable(f.FieldType)) continue;
 				f.SetValue(copy, CopyValue(f.GetValue(v), map, false, depth + 1));
 			}
 			return copy;

@@ -31,7 +31,6 @@ namespace UnityEngine
 				return m_playing;
 			}
 		}
-		public float time { get { return m_playing ? (m_pausedAt >= 0 ? m_pausedAt : Engine.s_realtime) - m_start : 0f; } }
 		public void Play() { m_playing = true; m_start = Engine.s_realtime; m_pausedAt = -1f; }
 		public void Stop() { m_playing = false; m_pausedAt = -1f; }
 		public void Pause()
@@ -41,13 +40,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, ClampForever = 8, Clamp = 1 }
 
 	public sealed class AnimationClip : Object
 	{
 		internal float m_length = 1f;
-		public float length { get { return m_length; } }
-		public WrapMode wrapMode;
+		internal float length { get { return m_length; } }
+		internal WrapMode wrapMode;
 	}
 
 	public sealed class AnimationState
@@ -57,10 +56,7 @@ namespace UnityEngine
 		public bool enabled;
 		public float time;
 		public float speed = 1f;
-		public float weight;
 		public WrapMode wrapMode;
-		public string name { get { return m_name; } }
-		public AnimationClip clip { get { return m_clip; } }
 		public float length { get { return m_clip != null ? m_clip.length : 0f; } }
 	}
 
@@ -68,8 +64,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		public AnimationClip clip;
-		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 		[NonSerialized] List<AnimationState> m_states = new List<AnimationState>();
 		[NonSerialized] List<string> m_queue = new List<string>();
 
@@ -86,7 +80,7 @@ namespace UnityEngine
 		}
 		AnimationState AddState(AnimationClip c, string name)
 		{
-			AnimationState s = new AnimationState(); s.m_clip = c; s.m_name = name; s.wrapMode = wrapMode;
+			AnimationState s = new AnimationState(); s.m_clip = c; s.m_name = name; 
 			m_states.Add(s);
 			return s;
 		}
@@ -109,13 +103,12 @@ namespace UnityEngine
 		{
 			AnimationState st = this[name];
 			if (st == null) return false;
-			foreach (AnimationState s in m_states) if (s != st) { s.enabled = false; s.weight = 0; }
+			foreach (AnimationState s in m_states) if (s != st) s.enabled = false;
 			if (!st.enabled) st.time = 0;
-			st.enabled = true; st.weight = 1;
+			st.enabled = true;
 			m_queue.Clear();
 			return true;
 		}
-		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public AnimationState PlayQueued(string name)
 		{
@@ -124,12 +117,9 @@ namespace UnityEngine
 			if (isPlaying) m_queue.Add(name); else Play(name);
 			return st;
 		}
-		public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
 		public AnimationState CrossFadeQueued(string name, float fadeLength) { return PlayQueued(name); }
 		public void Stop() { foreach (AnimationState s in m_states) { s.enabled = false; s.time = 0; } m_queue.Clear(); }
-		public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.enabled = false; s.time = 0; } }
 		public void Rewind() { foreach (AnimationState s in m_states) s.time = 0; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
 		public void Sample() { }
 
 		internal void Advance(float dt)
@@ -140,7 +130,7 @@ namespace UnityEngine
 			{
 				if (!s.enabled) continue;
 				s.time += dt * s.speed;
-				WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : (s.m_clip != null && s.m_clip.wrapMode != WrapMode.Default ? s.m_clip.wrapMode : WrapMode.Once);
+				WrapMode w = s.wrapMode != (WrapMode)0 ? s.wrapMode : (s.m_clip != null && s.m_clip.wrapMode != (WrapMode)0 ? s.m_clip.wrapMode : WrapMode.Once);
 				if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
 				if ((s.speed >= 0 && s.time >= s.length) || (s.speed < 0 && s.time <= 0)) { s.enabled = false; s.time = 0; ended = true; }
 			}
@@ -192,20 +182,19 @@ namespace UnityEngine
 	}
 
 	// Not on Android: the raw class is IntPtr.Zero and calls answer nothing.
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		public AndroidJavaObject(string className, params object[] args) { }
+		internal AndroidJavaObject() { }
 		public void Call(string methodName, params object[] args) { }
 		public T Call<T>(string methodName, params object[] args) { return default(T); }
 		public void CallStatic(string methodName, params object[] args) { }
 		public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
 		public T GetStatic<T>(string fieldName) { return default(T); }
 		public IntPtr GetRawClass() { return IntPtr.Zero; }
-		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
 	{
-		public AndroidJavaClass(string className) : base(className) { }
+		public AndroidJavaClass(string className) { }
 	}
 }

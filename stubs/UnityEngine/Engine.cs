@@ -10,7 +10,7 @@ namespace UnityEngine
 	// The host's handle on the engine: feeds input, runs frames, loads scenes, fills placeholders.
 	public static class Engine
 	{
-		public const float FrameTime = 1f / 60f;
+		internal const float FrameTime = 1f / 60f;
 
 		// Called by Application.LoadLevelAsync/LoadLevel with the scene index; it builds the scene's objects.
 		public static Action<int> SceneLoader;
@@ -63,15 +63,12 @@ namespace UnityEngine
 
 		// Fills a component's unset public fields of UnityEngine.Object types with placeholders named after the field.
 		public static void FillPlaceholders(Component c) { Placeholders.FillFields(c); }
-		// A blank placeholder asset (GameObject prefab, Texture2D, AudioClip, Shader...) named after the asset.
-		public static Object Placeholder(string name, Type type) { return Placeholders.Get(name, type); }
 
 		// Loads scene n now: destroys the objects of the current scene (not DontDestroyOnLoad) and builds the new one.
 		public static void LoadScene(int n)
 		{
 			foreach (GameObject go in s_objects.ToArray())
 				if (!go.m_destroyed && go.transform.m_parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
-			Application.s_loadedLevel = n;
 			if (SceneLoader != null) SceneLoader(n);
 		}
 
@@ -480,16 +477,15 @@ namespace UnityEngine
 		public static float deltaTime;
 		public static float time { get { return (float)Engine.s_time; } }
 		public static float realtimeSinceStartup { get { return Engine.s_realtime; } }
-		public static int frameCount { get { return Engine.s_frame; } }
 	}
 
-	public enum SystemLanguage { Afrikaans = 0, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, Unknown = 40 }
+	public enum SystemLanguage { English = 10, Japanese = 22 }
 
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal float m_progress;
 		internal bool m_done;
-		public bool isDone { get { return m_done; } }
+		internal bool isDone { get { return m_done; } }
 		public float progress { get { return m_progress; } }
 	}
 
@@ -502,10 +498,8 @@ namespace UnityEngine
 	{
 		internal static string s_dataPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "data");
 		internal static SystemLanguage s_language = SystemLanguage.English;
-		internal static int s_loadedLevel;
 		public static string persistentDataPath { get { return s_dataPath; } }
 		public static SystemLanguage systemLanguage { get { return s_language; } }
-		public static int loadedLevel { get { return s_loadedLevel; } }
 		public static AsyncOperation LoadLevelAsync(int index) { return Engine.RequestLoad(index); }
 		public static void Quit() { Engine.Quit(); }
 	}
@@ -526,14 +520,13 @@ namespace UnityEngine
 		internal int m_fingerId;
 		internal Vector2 m_position;
 		internal TouchPhase m_phase;
-		public int fingerId { get { return m_fingerId; } }
 		public Vector2 position { get { return m_position; } }
 		public TouchPhase phase { get { return m_phase; } }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Space = 32, Escape = 27, A = 97, B = 98, C = 99,
+		Space = 32, Escape = 27, A = 97, B = 98, C = 99,
 		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
 		Joystick1Button0 = 350, Joystick1Button1, Joystick1Button2, Joystick1Button3, Joystick1Button4, Joystick1Button5,
 		Joystick1Button6, Joystick1Button7, Joystick1Button8, Joystick1Button9, Joystick1Button10, Joystick1Button11,
@@ -563,12 +556,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { }
-		public static void LogWarning(object message) { }
-		public static void LogError(object message) { Console.Error.WriteLine(message); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 	}
 
 	public static class Gizmos

@@ -10,7 +10,6 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
 	public class Object
 	{
@@ -29,7 +28,6 @@ namespace UnityEngine
 		public int GetInstanceID() { return m_id; }
 		public override int GetHashCode() { return m_id; }
 		public override bool Equals(object o) { return CompareBaseObjects(this, o as Object); }
-		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_destroyed; }
 		static bool CompareBaseObjects(Object a, Object b)
@@ -83,10 +81,6 @@ namespace UnityEngine
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		internal GameObject(string name, bool asset)
 		{
 			this.name = name;
@@ -102,7 +96,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return m_activeSelf; } }
-		public bool activeInHierarchy
+		internal bool activeInHierarchy
 		{
 			get
 			{
@@ -129,13 +123,12 @@ namespace UnityEngine
 		internal bool Live { get { return !m_isAsset && !m_destroyed && activeInHierarchy; } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-		public Component AddComponent(Type type)
+		internal Component AddComponent(Type type)
 		{
 			Component c = AddRaw(type);
 			if (c is MonoBehaviour && Live) Engine.Awake((MonoBehaviour)c);
 			return c;
 		}
-		public Component AddComponent(string className) { return AddComponent(Engine.FindType(className)); }
 		internal Component AddRaw(Type type)
 		{
 			if (type == typeof(Transform)) return m_transform;
@@ -184,12 +177,11 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!Engine.SendMessage(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+				Console.Error.WriteLine("SendMessage " + methodName + " has no receiver!");
 		}
 
 		public static GameObject Find(string name) { return Engine.FindByName(name); }
 		public static GameObject FindWithTag(string tag) { return Engine.FindByTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return Engine.FindByTag(tag); }
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
@@ -198,7 +190,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Component : Object
@@ -210,7 +201,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 		public Transform transform { get { return m_gameObject.m_transform; } }
-		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
@@ -234,7 +224,7 @@ namespace UnityEngine
 		public Camera camera { get { return m_gameObject.camera; } }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
+		public ParticleSystem particleSystem { get { return (ParticleSystem)m_gameObject.Get(typeof(ParticleSystem), true); } }
 	}
 
 	public class Behaviour : Component
@@ -251,18 +241,15 @@ namespace UnityEngine
 		internal int m_frame;
 	}
 
-	public class YieldInstruction { }
-
 	public class MonoBehaviour : Behaviour
 	{
 		[NonSerialized] internal bool m_awoken;
 		[NonSerialized] internal bool m_started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform m_parent;
 		[NonSerialized] internal List<Transform> m_children = new List<Transform>();
@@ -273,7 +260,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
 		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-		public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 position
 		{
@@ -285,21 +271,17 @@ namespace UnityEngine
 			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
 			set { m_localRotation = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value; }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
 		}
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		public Transform parent
 		{
 			get { return m_parent; }
 			set { SetParent(value, true); }
 		}
-		public void SetParent(Transform p, bool worldPositionStays)
+		internal void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == this) return;
 			Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
@@ -319,10 +301,7 @@ namespace UnityEngine
 			}
 			if (p != null && gameObject.activeInHierarchy && !gameObject.m_isAsset) Engine.AwakeHierarchy(gameObject);
 		}
-		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
-		public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
+		internal Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 
 		public Matrix4x4 localToWorldMatrix
 		{
@@ -370,10 +349,6 @@ namespace UnityEngine
 			position = position + (relativeTo == Space.Self ? TransformDirection(translation) : translation);
 		}
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
 		// A direct child by name (or path a/b); a placeholder answers with a new empty child of that name.
 		public Transform Find(string name)
@@ -389,7 +364,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string name) { return Find(name); }
 
 		internal IEnumerable<Transform> AllInHierarchy()
 		{

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum FilterMode { Point = 0, Bilinear = 1 }
+	public enum TextureWrapMode { Repeat = 0 }
+	public enum RenderTextureFormat { Default = 7 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3 }
 
 	public class Shader : Object
 	{
@@ -18,8 +18,8 @@ namespace UnityEngine
 	public class Texture : Object
 	{
 		internal int m_width = 2, m_height = 2;
-		public int width { get { return m_width; } set { m_width = value; } }
-		public int height { get { return m_height; } set { m_height = value; } }
+		public int width { get { return m_width; } }
+		public int height { get { return m_height; } }
 		public FilterMode filterMode = FilterMode.Bilinear;
 		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 	}
@@ -38,14 +38,12 @@ namespace UnityEngine
 		internal static RenderTexture Screen = new RenderTexture(1280, 800, 24, RenderTextureFormat.Default);
 		public static RenderTexture active;
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { m_width = width; m_height = height; }
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 	}
 
 	public class TextAsset : Object
 	{
 		internal byte[] m_bytes = new byte[0];
 		public byte[] bytes { get { return m_bytes; } }
-		public string text { get { return System.Text.Encoding.UTF8.GetString(m_bytes); } }
 	}
 
 	public class Material : Object
@@ -79,7 +77,7 @@ namespace UnityEngine
 		public int renderQueue { get { return m_renderQueue >= 0 ? m_renderQueue : 2000; } set { m_renderQueue = value; } }
 		public int passCount { get { return 1; } }
 
-		public Color GetColor(string n) { Color c; return m_colors.TryGetValue(n, out c) ? c : Color.white; }
+		Color GetColor(string n) { Color c; return m_colors.TryGetValue(n, out c) ? c : Color.white; }
 		public void SetColor(string n, Color c) { m_colors[n] = c; }
 		public void SetFloat(string n, float f) { m_floats[n] = f; }
 		public void SetVector(string n, Vector4 v) { m_vectors[n] = v; }
@@ -263,8 +261,8 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
+		internal float nearClipPlane = 0.3f;
+		internal float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float depth;
@@ -331,7 +329,7 @@ namespace UnityEngine
 	{
 		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		public static bool fog;
-		public static Color fogColor = Color.gray;
+		public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 		public static float fogStartDistance = 0f;
 		public static float fogEndDistance = 300f;
 	}
@@ -345,14 +343,12 @@ namespace UnityEngine
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void TexCoord(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
 		public static void Vertex3(float x, float y, float z) { }
 	}
 
 	public static class Graphics
 	{
 		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera, int submeshIndex, MaterialPropertyBlock properties) { }
 		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer) { }
@@ -364,9 +360,7 @@ namespace UnityEngine
 		public float minSize = 0.1f, maxSize = 0.1f;
 		public float emitterVelocityScale = 0.05f;
 		[NonSerialized] int m_count;
-		public int particleCount { get { return m_count; } }
 		public void Emit() { m_count++; }
-		public void Emit(int count) { m_count += count; }
 		public void ClearParticles() { m_count = 0; }
 	}
 
@@ -374,7 +368,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] bool m_playing;
 		[NonSerialized] float m_start;
-		public bool isPlaying { get { return m_playing; } }
 		public float time { get { return m_playing ? Time.time - m_start : 0f; } set { m_start = Time.time - value; } }
 		public void Play() { if (!m_playing) m_start = Time.time; m_playing = true; }
 		public void Stop() { m_playing = false; }
