@@ -11,6 +11,7 @@ public class SpriteRenderer : MonoBehaviour
         NoTextureAlpha = 4,
         NoTextureAdditive = 5
     }
+    public enum RenderingParametersIndex { INDEX_TOP, INDEX_BOTTOM, INDEX_FADE, INDEX_MAX }
 
     public struct RenderingParameters
     {

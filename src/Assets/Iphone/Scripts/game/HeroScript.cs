@@ -173,6 +173,7 @@ public partial class HeroScript:MonoBehaviour
 	int CameraWatcherCpt = 0;
 	int CameraWatcherProgressionEnd = 0;
 	
+#if false	// doublon de HeroScript.StateRobot : celui de robot.cs est le seul en usage
 	public enum StateRobot      
 	{
 		New,
@@ -236,8 +237,9 @@ public partial class HeroScript:MonoBehaviour
 		Cannonized = 116,
 	}; 
 	
+#endif
 	
-	public StateRobot Etat=StateRobot.New;
+	public StateRobot Etat=StateRobot.ETAT_ROBOT_PAUSE;
 
 	// player control vars
 	float AccLeftRight=0.0f;
