@@ -179,7 +179,7 @@ for (var i=0;i<2;i++) {
 		if (JumpBackupIndex==0) return;
 		JumpPresentationUserData[0]=n;
 	}
-	public bool SetCameraJumper(Vector3 pos,Vector3 target,int presentationID,Transform t,int user,float fov)
+	public bool SetCameraJumper(Vector3 pos,Vector3 target,int presentationID,Transform t = null,int user = 0,float fov = 36.0f)
 	{
 		if (JumpBackupIndex==8) return false;
 		if ((GameController.Heros_Energy==0) || (GameController.SlowMotion) || (GameController.HalfSlowMotion)) return false;

@@ -97,7 +97,7 @@ public class LockSystem
 		return index;
 	}
 	
-	public int GetLock(GameObject o,float scale,float priority,float offsety,float offsetz,bool usecollidercenter)
+	public int GetLock(GameObject o,float scale,float priority,float offsety,float offsetz,bool usecollidercenter = false)
 	{
 		int idx=-1;
 		for(int i=0;i<MaxLockInfo;i++)

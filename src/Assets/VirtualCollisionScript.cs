@@ -92,7 +92,7 @@ public class VirtualCollisionScript : MonoBehaviour {
 			        this.gameObject.layer = i; 
 		}
 		
-		public void Init(uint layermask, Vector3 pos, float radius, int force, float delay, int sound, int typeimpact, float scale)
+		public void Init(uint layermask, Vector3 pos, float radius, int force, float delay, int sound = -1, int typeimpact = -1, float scale = 1.0f)
 		{
 			this.transform.position = pos;
 		    for (int i = 0; i < 31; i++)

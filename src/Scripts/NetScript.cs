@@ -246,10 +246,10 @@ public static class NetScript
             n >>= 8;
             compact[index++] = (byte)(n & 255);
 
-            cC = GameController.DataHighscore[i].Country & 127;
+            cC = (uint)(GameController.DataHighscore[i].Country & 127);
             cL = (uint)jleveltolinear(GameController.DataHighscore[i].Level);
-            cR = GameController.DataHighscore[i].EvolutionRobot & 3;
-            cRank = GameController.DataHighscore[i].Ranking & 31;
+            cR = (uint)(GameController.DataHighscore[i].EvolutionRobot & 3);
+            cRank = (uint)(GameController.DataHighscore[i].Ranking & 31);
             n = cRank | (cR << 5) | (cL << 8) | (cC << 14);
             compact[index++] = (byte)(n & 255);
             n >>= 8;

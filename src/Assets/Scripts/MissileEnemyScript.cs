@@ -75,7 +75,7 @@ public class MissileEnemyScript : MonoBehaviour
 	DelayDestroy=0;
 	}		
 			
-	public void Init(Vector3 offset,int force,GameObject m,float speedr,bool showit,float maxs)
+	public void Init(Vector3 offset,int force,GameObject m,float speedr,bool showit = false,float maxs = 600.0f)
 	{
 	cs.ResetGlobalVar();
 	ShowMe=showit;

@@ -252,7 +252,7 @@ int sprite;
 	}
 
 
-public void	insert_smoke(Vector3 pos,float scale,Vector3 pas,float gravity,int graphicmode)
+public void	insert_smoke(Vector3 pos,float scale,Vector3 pas,float gravity,int graphicmode = 1)
 	{
 int s;
     if (GameController.TheCameraScript.JumpInProgress) return;
@@ -690,7 +690,7 @@ void free_generator_ground(ref MyObject o)
 
 
 
-public void insert_light(Vector3 pos,float r,float g,float b,float intensity,float range,float speed)
+public void insert_light(Vector3 pos,float r,float g,float b,float intensity,float range = 600.0f,float speed = 1.0f)
 	{
 int s;
 GameObject go;

@@ -93,19 +93,19 @@ public partial class GameController : MonoBehaviour
 			switch (num)
 			{
 			case 1:
-				this.PlayComment(this.SOUND_good);
+				GameController.PlayComment(this.SOUND_good);
 				return;
 			case 2:
-				this.PlayComment(this.SOUND_fantastic);
+				GameController.PlayComment(this.SOUND_fantastic);
 				return;
 			case 3:
-				this.PlayComment(this.SOUND_awesome);
+				GameController.PlayComment(this.SOUND_awesome);
 				return;
 			case 4:
-				this.PlayComment(this.SOUND_terrific);
+				GameController.PlayComment(this.SOUND_terrific);
 				return;
 			case 5:
-				this.PlayComment(this.SOUND_rockin);
+				GameController.PlayComment(this.SOUND_rockin);
 				return;
 			default:
 				return;

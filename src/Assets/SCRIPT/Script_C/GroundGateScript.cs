@@ -28,7 +28,7 @@ public class GroundGateScript : MonoBehaviour
 	}
 	
 	//---------------------------------------------------------------------------
-	public bool ClampGate(ref Vector3 pos, float distance, bool smooth) // for air and ground ennemies
+	public bool ClampGate(ref Vector3 pos, float distance, bool smooth = false) // for air and ground ennemies
 	{
 		if( OldGateProgression<0 )
 		{
@@ -58,7 +58,7 @@ public class GroundGateScript : MonoBehaviour
         return true;
 	}
 	
-	public bool ClampGateStart(ref Vector3 pos, float distance, bool smooth) // for ground only ennemies
+	public bool ClampGateStart(ref Vector3 pos, float distance, bool smooth = false) // for ground only ennemies
 	{
 		if( !CanCheckStart )
 		{

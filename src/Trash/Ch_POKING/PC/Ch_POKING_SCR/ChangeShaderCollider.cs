@@ -69,7 +69,7 @@ public class ChangeShaderCollider {
 
   public ChangeShaderCollider(GameObject g, string id,
     int objectID,
-    ShaderType ForNonTegra, bool d) {
+    ShaderType ForNonTegra, bool d = false) {
     this.go = g;
     this.goID = id;
     this.CurrentType = ShaderType.ORIGINAL;
@@ -867,7 +867,7 @@ public class ChangeShaderCollider {
     return s;
   }
 
-  public void SetShader (ShaderType type, Color c, bool force) {
+  public void SetShader (ShaderType type, Color c, bool force = true) {
     if (type != this.CurrentType || force) {
       if (type == ShaderType.
         ORIGINAL) {
