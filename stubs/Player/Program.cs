@@ -155,8 +155,12 @@ public static class Player
 	{
 		if (n == 0)
 		{
+			// the loader's camera draws the progress bar and the Pong game (2D sprites)
 			GameObject loader = new GameObject("Loader");
 			loader.SetActive(false);
+			Camera cam2d = loader.AddComponent<Camera>();
+			cam2d.orthographic = true;
+			cam2d.orthographicSize = Screen.height / 2;
 			PongScript pong = loader.AddComponent<PongScript>();
 			Engine.FillPlaceholders(pong);
 			loader.SetActive(true);

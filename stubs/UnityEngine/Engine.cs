@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 
 namespace UnityEngine
 {
@@ -250,9 +249,7 @@ namespace UnityEngine
 				a = new object[ps.Length];
 				for (int i = 0; i < ps.Length; i++) a[i] = args != null && i < args.Length ? args[i] : null;
 			}
-			object result;
-			try { result = m.Invoke(b, a); }
-			catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
+			object result = m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, a, null);
 			if (result is IEnumerator) StartCoroutine(b, (IEnumerator)result);
 			return true;
 		}
@@ -485,7 +482,7 @@ namespace UnityEngine
 	{
 		internal float m_progress;
 		internal bool m_done;
-		internal bool isDone { get { return m_done; } }
+		public bool isDone { get { return m_done; } }
 		public float progress { get { return m_progress; } }
 	}
 
