@@ -45,11 +45,34 @@ namespace UnityEngine
 			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(64, 64);
 			else if (type == typeof(RenderTexture)) o = new RenderTexture(Screen.width, Screen.height, 16, RenderTextureFormat.Default);
 			else if (type == typeof(Material)) o = new Material((Shader)Get(name, typeof(Shader)));
-			else if (type == typeof(Shader) || type == typeof(AudioClip) || type == typeof(Mesh) || type == typeof(TextAsset) || type == typeof(AnimationClip))
+			else if (type == typeof(Mesh)) o = BlankMesh(name);
+			else if (type == typeof(Shader) || type == typeof(AudioClip) || type == typeof(TextAsset) || type == typeof(AnimationClip))
 				o = (Object)Activator.CreateInstance(type, true);
 			else return null;
 			o.name = name;
 			return o;
+		}
+
+		// A missing model's mesh: a unit cube (8 corners, 12 triangles), so that code walking its geometry finds some.
+		internal static Mesh BlankMesh(string name)
+		{
+			Mesh m = new Mesh();
+			m.name = name;
+			Vector3[] v = new Vector3[8];
+			Vector2[] uv = new Vector2[8];
+			for (int i = 0; i < 8; i++)
+			{
+				v[i] = new Vector3((i & 1) != 0 ? 0.5f : -0.5f, (i & 2) != 0 ? 0.5f : -0.5f, (i & 4) != 0 ? 0.5f : -0.5f);
+				uv[i] = new Vector2(v[i].x + 0.5f, v[i].y + 0.5f);
+			}
+			Vector3[] n = new Vector3[8];
+			for (int i = 0; i < 8; i++) n[i] = v[i].normalized;
+			m.vertices = v;
+			m.normals = n;
+			m.uv = uv;
+			m.triangles = new int[] { 0, 2, 3, 0, 3, 1, 4, 5, 7, 4, 7, 6, 0, 1, 5, 0, 5, 4, 2, 6, 7, 2, 7, 3, 0, 4, 6, 0, 6, 2, 1, 3, 7, 1, 7, 5 };
+			m.RecalculateBounds();
+			return m;
 		}
 
 		static GameObject NewPrefab(string name)
@@ -69,29 +92,49 @@ namespace UnityEngine
 			return go.transform;
 		}
 
-		// A component added to a placeholder comes as the prefab held it: its unset public asset fields are blank assets.
+		// A component added to a placeholder comes as the prefab held it: its unset public asset fields hold blank
+		// assets, its unset GameObject and Transform fields an empty child named after the field (the parts of the
+		// prefab), an unset array ArrayLength of them and an array's empty slots one each; its clip is a blank one.
+		internal const int ArrayLength = 4;
 		internal static void FillAssetFields(Component c)
 		{
 			AudioSource a = c as AudioSource;
 			if (a != null && a.clip == null) a.clip = (AudioClip)Get(c.gameObject.name, typeof(AudioClip));
-			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-			{
-				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.IsInitOnly) continue;
-				Type t = f.FieldType;
-				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) || !typeof(Object).IsAssignableFrom(t)) continue;
-				if ((Object)f.GetValue(c) == null) f.SetValue(c, Get(f.Name, t));
-			}
+			Fill(c, false);
 		}
 
 		// The scene's inspector fields: every unset public field of a UnityEngine.Object type gets a placeholder.
-		internal static void FillFields(Component c)
+		internal static void FillFields(Component c) { Fill(c, true); }
+
+		static void Fill(Component c, bool scene)
 		{
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 			{
 				if (f.DeclaringType.Assembly == typeof(Object).Assembly || f.IsInitOnly) continue;
-				if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-				if ((Object)f.GetValue(c) == null) f.SetValue(c, Get(f.Name, f.FieldType));
+				Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+				if (!typeof(Object).IsAssignableFrom(t)) continue;
+				object v = f.GetValue(c);
+				if (!f.FieldType.IsArray)
+				{
+					if ((Object)v == null) f.SetValue(c, Blank(c, f.Name, t, scene));
+					continue;
+				}
+				Array arr = (Array)v;
+				if (arr == null) { arr = Array.CreateInstance(t, ArrayLength); f.SetValue(c, arr); }
+				else if (scene) continue;
+				for (int i = 0; i < arr.Length; i++)
+					if ((Object)arr.GetValue(i) == null) arr.SetValue(Blank(c, f.Name + i, t, scene), i);
 			}
+		}
+
+		static Object Blank(Component c, string name, Type t, bool scene)
+		{
+			if (scene || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t))) return Get(name, t);
+			if (t != typeof(GameObject) && t != typeof(Transform)) return null;
+			Transform child = null;
+			foreach (Transform ch in c.transform.m_children) if (ch.name == name && !ch.m_destroyed) { child = ch; break; }
+			if (child == null) child = AddChild(c.transform, name);
+			return t == typeof(Transform) ? (Object)child : child.gameObject;
 		}
 
 		// A lookup of a child by name through GetComponentsInChildren(typeof(Transform)): the names are the string

@@ -149,12 +149,12 @@ namespace UnityEngine
 	public sealed class MeshFilter : Component
 	{
 		Mesh m_sharedMesh;
-		// A placeholder's filter holds a blank mesh, as the missing model's did.
+		// A placeholder's filter holds a blank mesh (a unit cube) in place of the missing model's.
 		public Mesh sharedMesh
 		{
 			get
 			{
-				if (m_sharedMesh == null && gameObject != null && gameObject.m_placeholder) { m_sharedMesh = new Mesh(); m_sharedMesh.name = gameObject.name; }
+				if (m_sharedMesh == null && gameObject != null && gameObject.m_placeholder) m_sharedMesh = Placeholders.BlankMesh(gameObject.name);
 				return m_sharedMesh;
 			}
 			set { m_sharedMesh = value; }
