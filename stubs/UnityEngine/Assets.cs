@@ -217,6 +217,7 @@ namespace UnityEngine
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
 		{
 			GameObject go = new GameObject(src.name, false);
+			go.m_wasActive = false;
 			go.m_placeholder = src.m_placeholder;
 			go.m_activeSelf = src.m_activeSelf;
 			go.tag = src.tag;

@@ -279,6 +279,7 @@ namespace UnityEngine
 			foreach (Transform t in new List<Transform>(root.transform.AllInHierarchy()))
 			{
 				if (!t.gameObject.activeInHierarchy) continue;
+				t.gameObject.m_wasActive = true;
 				foreach (Component c in t.gameObject.m_components.ToArray())
 					if (c is MonoBehaviour && !((MonoBehaviour)c).m_awoken) Awake((MonoBehaviour)c);
 			}

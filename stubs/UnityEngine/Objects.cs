@@ -76,6 +76,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_placeholder;
 		[NonSerialized] internal bool m_dontDestroyOnLoad;
 		[NonSerialized] internal bool m_inScene;
+		[NonSerialized] internal bool m_wasActive;
 		string m_tag = "Untagged";
 		public int layer;
 
@@ -88,7 +89,7 @@ namespace UnityEngine
 			m_transform = new Transform();
 			m_transform.m_gameObject = this;
 			m_components.Add(m_transform);
-			if (!asset) Engine.Register(this);
+			if (!asset) { Engine.Register(this); m_wasActive = true; }
 		}
 
 		public string tag { get { return m_tag; } set { m_tag = value; } }
@@ -154,7 +155,8 @@ namespace UnityEngine
 				{
 					Component c = AddRaw(concrete);
 					Placeholders.FillAssetFields(c);
-					if (c is MonoBehaviour && Live) Engine.Awake((MonoBehaviour)c);
+					// the prefab's component was awoken with its object, even if the object has been put to sleep since
+					if (c is MonoBehaviour && !m_isAsset && (Live || m_wasActive)) Engine.Awake((MonoBehaviour)c);
 					return c;
 				}
 			}
