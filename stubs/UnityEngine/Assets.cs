@@ -261,7 +261,7 @@ namespace UnityEngine
 			if (t.IsArray) return t.GetArrayRank() == 1 && !t.GetElementType().IsArray && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			if (t.Assembly == typeof(Object).Assembly) return t.IsValueType;
-			return t.IsSerializable && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
+			return t.IsSerializable && t.Assembly != typeof(object).Assembly && !t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t);
 		}
 
 		static object CopyValue(object v, Dictionary<Object, Object> map, bool engine, int depth)
