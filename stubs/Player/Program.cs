@@ -39,6 +39,7 @@ public static class Player
 			Start(data, input != null ? File.ReadAllLines(input) : null);
 			for (int f = 0; f < frames; f++)
 				if (!Frame()) break;
+			Stop();
 			return 0;
 		}
 		catch (Exception e)
@@ -131,6 +132,12 @@ public static class Player
 		Engine.Frame();
 		Report();
 		return !Engine.QuitRequested;
+	}
+
+	// The player closes: the scripts get OnApplicationQuit (the game saves its resume point there).
+	public static void Stop()
+	{
+		if (!Engine.QuitRequested) Application.Quit();
 	}
 
 	static void Report()
