@@ -139,7 +139,7 @@ namespace UnityEngine
 
 		// A lookup of a child by name through GetComponentsInChildren(typeof(Transform)): the names are the string
 		// constants that the caller's caller passes to the lookup method; the missing ones become empty children.
-		static Dictionary<MethodBase, string[]> s_lookups = new Dictionary<MethodBase, string[]>();
+		static Dictionary<KeyValuePair<MethodBase, MethodBase>, string[]> s_lookups = new Dictionary<KeyValuePair<MethodBase, MethodBase>, string[]>();
 
 		internal static void AddLookedUpChildren(Transform root)
 		{
@@ -163,7 +163,8 @@ namespace UnityEngine
 		static string[] NamesPassed(MethodBase caller, MethodBase lookup)
 		{
 			string[] r;
-			if (s_lookups.TryGetValue(caller, out r) && lookup == caller) return r;
+			KeyValuePair<MethodBase, MethodBase> key = new KeyValuePair<MethodBase, MethodBase>(caller, lookup);
+			if (s_lookups.TryGetValue(key, out r)) return r;
 			List<string> names = new List<string>();
 			byte[] il = null;
 			try { MethodBody body = caller.GetMethodBody(); il = body != null ? body.GetILAsByteArray() : null; } catch (Exception) { }
@@ -186,6 +187,7 @@ namespace UnityEngine
 				}
 			}
 			r = names.ToArray();
+			s_lookups[key] = r;
 			return r;
 		}
 	}
