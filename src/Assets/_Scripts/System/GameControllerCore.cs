@@ -6,7 +6,7 @@ public partial class GameController : MonoBehaviour
 	/*****************************************************************************/
 	// Les ressources de la scene (prefabs, sons, shaders, textures), posees sur l'objet GameController
 	/*****************************************************************************/
-	// -- GameObject
+	// prefabs
 	public GameObject		AerationPrefab;
 	public GameObject		AlienDeco01Prefab;
 	public GameObject		AlienDeco02Prefab;
@@ -237,7 +237,7 @@ public partial class GameController : MonoBehaviour
 	public GameObject		TrooperPrefab;
 	public GameObject		VillaPrefab;
 	public GameObject		VirtualCollisionPrefab;
-	// -- AudioClip
+	// sons
 	public AudioClip		IntroVoice1;
 	public AudioClip		IntroVoice1j;
 	public AudioClip		IntroVoice2;
@@ -307,7 +307,7 @@ public partial class GameController : MonoBehaviour
 	public AudioClip		SOUND_turbine;
 	public AudioClip		SOUND_warningmissile;
 	public AudioClip		SOUND_wind;
-	// -- Shader
+	// shaders
 	public Shader		BlendingNoTextureAdditive_shader;
 	public Shader		BlendingNoTextureAlpha_shader;
 	public Shader		BossBSImpact_shader;
@@ -328,7 +328,7 @@ public partial class GameController : MonoBehaviour
 	public Shader		LitedDiffuseReflect_shader;
 	public Shader		LitedDiffuseSpecular_shader;
 	public Shader		LitedDiffuse_shader;
-	// -- Texture2D
+	// textures
 	public Texture2D		effectstex0;
 	public Texture2D		planetlevel0;
 	public Texture2D		stattex0;
@@ -1063,7 +1063,7 @@ public partial class GameController : MonoBehaviour
 		return PHASE_GAME.PHASE_title;
 	}
 
-	public static int NextLevel(int level)
+	static int NextLevel(int level)
 	{
 		for (int i = 0; i < OrdreNiveaux.Length - 1; i++)
 			if (OrdreNiveaux[i] == level) return OrdreNiveaux[i + 1];
