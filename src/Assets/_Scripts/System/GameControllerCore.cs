@@ -817,7 +817,7 @@ public partial class GameController : MonoBehaviour
 		{
 			if (!InitPhaseGameDone)
 			{
-				if ((FreeAsync == null) || FreeAsync.isDone)
+				if ((FreeAsync == null) || (FreeAsync.progress >= 1.0f))
 				{
 					FreeAsync = null;
 					WantExit = false;
