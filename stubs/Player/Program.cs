@@ -39,6 +39,7 @@ public static class Player
 			Start(data, input != null ? File.ReadAllLines(input) : null);
 			for (int f = 0; f < frames; f++)
 				if (!Frame()) break;
+			Stop();
 			return 0;
 		}
 		catch (Exception e)
@@ -133,6 +134,12 @@ public static class Player
 		return !Engine.QuitRequested;
 	}
 
+	// The player closes: the scripts get OnApplicationQuit (the game saves its resume point there).
+	public static void Stop()
+	{
+		if (!Engine.QuitRequested) Application.Quit();
+	}
+
 	static void Report()
 	{
 		int frame = Engine.FrameCount;
@@ -155,8 +162,12 @@ public static class Player
 	{
 		if (n == 0)
 		{
+			// the loader's camera draws the progress bar and the Pong game (2D sprites)
 			GameObject loader = new GameObject("Loader");
 			loader.SetActive(false);
+			Camera cam2d = loader.AddComponent<Camera>();
+			cam2d.orthographic = true;
+			cam2d.orthographicSize = Screen.height / 2;
 			PongScript pong = loader.AddComponent<PongScript>();
 			Engine.FillPlaceholders(pong);
 			loader.SetActive(true);
