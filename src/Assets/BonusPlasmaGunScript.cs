@@ -11,6 +11,12 @@ public class BonusPlasmaGunScript : MonoBehaviour
 	// hauteur d'ou tombe le canon qui arrive
 	const float HAUTEUR_ARRIVEE = 500.0f;
 
+	void Awake()
+	{
+		// ramasse au contact du heros : son collider est un trigger
+		collider.isTrigger = true;
+	}
+
 	public void Init(Vector3 pos, float energy, bool arriving)
 	{
 		Energy = energy;

@@ -18,6 +18,12 @@ public class BonusScript : MonoBehaviour
 	// distance ou le bonus mobile est aspire par le heros
 	const float DISTANCE_ASPIRE = 300.0f;
 
+	void Awake()
+	{
+		// ramasse au contact du heros : son collider est un trigger
+		collider.isTrigger = true;
+	}
+
 	public void Init(Vector3 pos, BonusType type, bool shouldmove)
 	{
 		transform.position = pos;
