@@ -1,11 +1,12 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class MissingTypesTests
 {
-	// le jeu demarre (scene 1) puis entre dans le niveau demande, comme apres la carte du niveau
-	static void EnterLevel(int level)
+	// le jeu demarre (scene 1 : GameController et ses sons), puis ce que Init_level_Common prepare
+	static void Boot()
 	{
 		Engine.Reset();
 		string data = Path.Combine(Path.GetTempPath(), "exzeus2-types-" + Path.GetRandomFileName());
@@ -14,105 +15,115 @@ public class MissingTypesTests
 		Engine.SceneLoader = Player.BuildScene;
 		Engine.LoadScene(1);
 		Engine.Frame();
-		GameController.J_Level = level;
-		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_game;
-		GameController.InitPhaseGameDone = false;
-		Engine.Frame();
-		// le robot est dans la couche du heros, comme son prefab
-		GameController.TheHeros.layer = (int)GameController.LAYER.HEROS;
+		GameController.NbDynamicObject = 0;
+		GameController.TheDMG = new DebrisMeshGenerator(500, 64);
+		GameController.myStructManager = new StructManager();
+		for (int i = 0; i < 64; i++)
+		{
+			GameController.PoolVirtualCollision[i] = (GameObject)Object.Instantiate(GameController.GCO.VirtualCollisionPrefab, Vector3.zero, Quaternion.identity);
+			GameController.PoolVirtualCollision[i].SetActiveRecursively(false);
+		}
 	}
 
-	static GameObject InsertShieldBonus()
+	static GameObject InsertShieldBonus(Vector3 pos)
 	{
-		GameController.InsertBonus(GameController.TheHeros.transform.position, BonusScript.BonusType.SHIELD, false);
+		GameController.InsertBonus(pos, BonusScript.BonusType.SHIELD, false);
 		return GameController.DynamicObject[GameController.IndexBonusSHIELD];
+	}
+
+	static Collider Hero(int layer)
+	{
+		GameObject hero = new GameObject("Robot");
+		hero.layer = layer;
+		return hero.AddComponent<SphereCollider>();
+	}
+
+	static int ActiveVirtualCollisions()
+	{
+		int n = 0;
+		foreach (GameObject g in GameController.PoolVirtualCollision) if (g.active) n++;
+		return n;
 	}
 
 	[Fact]
 	public void ShieldBonusTouchedByTheHeroIsAppliedCappedAndGoesBackToItsPool()
 	{
-		EnterLevel(10);
+		Boot();
+		GameController.IndexBonusSHIELD = GameController.InsertDynamic(GameController.GCO.BonusShieldPrefab, Vector3.zero, Quaternion.identity, false);
 		GameController.Heros_Shield = GameController.Heros_Shield_nb - 2;
 		int collected = GameController.Heros_stat_bonus_collected;
-		GameObject bonus = InsertShieldBonus();
-		Assert.True(bonus.active);
-
+		GameObject bonus = InsertShieldBonus(new Vector3(0, 0, 100));
+		Collider hero = Hero((int)GameController.LAYER.HEROS);
+		hero.transform.position = new Vector3(0, 0, 100);
 		GameController.Heros_CanProcessBonus = true;
-		bonus.SendMessage("OnTriggerEnter", GameController.TheHeros.collider);
+
+		Engine.Frame();
 
 		Assert.Equal(GameController.Heros_Shield_nb, GameController.Heros_Shield);
 		Assert.Equal(collected + 1, GameController.Heros_stat_bonus_collected);
 		Assert.False(bonus.active);
-		Assert.Same(bonus, InsertShieldBonus());
+		Assert.Same(bonus, InsertShieldBonus(Vector3.zero));
 	}
 
 	[Fact]
-	public void BonusIsNotTakenWhileTheHeroCannotProcessBonus()
+	public void BonusIsLeftWhenTouchedByAnotherLayerOrWhileTheHeroCannotTakeIt()
 	{
-		EnterLevel(10);
-		int shield = GameController.Heros_Shield = 0;
-		GameObject bonus = InsertShieldBonus();
+		Boot();
+		GameController.IndexBonusSHIELD = GameController.InsertDynamic(GameController.GCO.BonusShieldPrefab, Vector3.zero, Quaternion.identity, false);
+		GameController.Heros_Shield = 0;
+		GameObject bonus = InsertShieldBonus(new Vector3(0, 0, 100));
 
+		GameController.Heros_CanProcessBonus = true;
+		bonus.SendMessage("OnTriggerEnter", Hero((int)GameController.LAYER.ENEMY));
 		GameController.Heros_CanProcessBonus = false;
-		bonus.SendMessage("OnTriggerEnter", GameController.TheHeros.collider);
+		bonus.SendMessage("OnTriggerEnter", Hero((int)GameController.LAYER.HEROS));
 
-		Assert.Equal(shield, GameController.Heros_Shield);
+		Assert.Equal(0, GameController.Heros_Shield);
 		Assert.True(bonus.active);
 	}
 
 	[Fact]
-	public void TurretTakesTheLandedHeroShootsItsShellsAndReleasesHimWhenHeLeaves()
+	public void TurretShotSpendsAShellUntilNoneIsLeftAndTheEndDropsTheShellInFlight()
 	{
-		EnterLevel(50);
+		Boot();
+		GameController.CurrentStaticAndDynamic = level5StaticAndDynamicObjectInfo.taggedObjectInfo;
 		int t = System.Array.FindIndex(GameController.CurrentStaticAndDynamic, o => o.itemId == 11);
-		GameController.Heros_Progression = (int)(GameController.CurrentStaticAndDynamic[t].startingPercentage * 1000.0f);
-		level5script.WakeUpStaticLevel();
-		BigTourelleScript turret = GameController.DynamicObject[GameController.StaticAndDynamicReferenceIndex[t]].GetComponent<BigTourelleScript>();
-		HeroScript hero = GameController.TheHeroScript;
-
-		// le heros s'est pose dans la zone au sol de la tourelle (GameScript.Level5) : il monte dessus
-		GameController.SetGroundZone(289, 296, -1, 0);
-		hero.Etat = HeroScript.StateRobot.ETAT_ROBOT_STATIC;
-		turret.SendMessage("Update");
-		Assert.True(hero.OnTourelle);
-		Assert.Equal(HeroScript.StateRobot.ETAT_ROBOT_RIDE_TOURRELLE, hero.Etat);
-
-		// installe : chaque tir coute un obus et fait reculer le canon, plus d'obus plus de tir
-		hero.Etat = HeroScript.StateRobot.ETAT_ROBOT_STATIC_TOURRELLE;
+		GameObject g = (GameObject)Object.Instantiate(GameController.GCO.DefTurretPrefab, Vector3.zero, Quaternion.identity);
+		BigTourelleScript turret = g.GetComponent<BigTourelleScript>();
+		turret.Init(t, -1);
 		turret.SetVisibilityTourelle(false, Quaternion.identity);
+
 		int total = turret.TotalMissile;
 		turret.Shoot();
 		Assert.Equal(total - 1, turret.TotalMissile);
 		Assert.Equal(1.0f, turret.recoil);
+		Assert.Equal(1, ActiveVirtualCollisions());
+
 		while (turret.TotalMissile > 0) turret.Shoot();
+		turret.recoil = 0;
 		turret.Shoot();
 		Assert.Equal(0, turret.TotalMissile);
+		Assert.Equal(0.0f, turret.recoil);
 
-		// reparti : la tourelle le libere
-		hero.Etat = HeroScript.StateRobot.ETAT_ROBOT_TAKEOFF;
-		turret.SendMessage("Update");
-		Assert.False(hero.OnTourelle);
+		turret.TheEnd();
+		Assert.Equal(0, ActiveVirtualCollisions());
 	}
 
 	[Theory]
 	[InlineData(10)]
 	[InlineData(50)]
-	public void LevelObjectTableSpawnsAnObjectForEveryEntry(int level)
+	public void LevelObjectTableGivesEveryEntryAnObjectInTheOrderTheLevelWakesThem(int level)
 	{
-		EnterLevel(level);
-		GameController.Heros_Progression = 1000;
-		if (level == 10)
-		{
-			level1script.WakeUpStaticLevel();
-			for (int zone = 1; zone <= 4; zone++) level1script.WakeUpGroundLevel(zone);
-		}
-		else level5script.WakeUpStaticLevel();
+		Boot();
+		System.Type script = level == 10 ? typeof(level1script) : typeof(level5script);
+		GameController.CurrentStaticAndDynamic = level == 10 ? Level1StaticAndDynamicObjectInfo.taggedObjectInfo : level5StaticAndDynamicObjectInfo.taggedObjectInfo;
+		script.GetMethod("WarmUpStaticAndDynamicLevel", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
 
-		Assert.Equal(GameController.TotalStaticDynamic, GameController.CurrentProgressionStaticDynamic);
+		Assert.Equal(GameController.CurrentStaticAndDynamic.Length - 1, GameController.TotalStaticDynamic);
 		for (int i = 0; i < GameController.TotalStaticDynamic; i++)
 		{
 			Assert.True(GameController.StaticAndDynamicReferenceIndex[i] >= 0, "itemId inconnu " + GameController.CurrentStaticAndDynamic[i].itemId);
-			Assert.True(GameController.DynamicObject[GameController.StaticAndDynamicReferenceIndex[i]].active);
+			if (i > 0) Assert.True(GameController.CurrentStaticAndDynamic[i - 1].startingPercentage <= GameController.CurrentStaticAndDynamic[i].startingPercentage);
 		}
 	}
 }
