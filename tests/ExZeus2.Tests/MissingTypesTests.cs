@@ -3,6 +3,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
+// le moteur (Engine) est statique : les classes de tests ne tournent pas en parallele
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class MissingTypesTests
 {
 	// le jeu demarre (scene 1 : GameController et ses sons), puis ce que Init_level_Common prepare
