@@ -185,6 +185,7 @@ public static class Player
 			gc.SetActive(false);
 			GameController controller = gc.AddComponent<GameController>();
 			Engine.FillPlaceholders(controller);
+			Prefabs.Apply(controller);
 			gc.SetActive(true);
 		}
 		else throw new ArgumentException("no scene " + n);

@@ -29,6 +29,7 @@ namespace UnityEngine
 		internal static List<Coroutine> s_coroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
 		static HashSet<long> s_overlaps = new HashSet<long>();
+		static bool[,] s_layersApart = new bool[32, 32];
 		static int s_pendingScene = -1;
 		static AsyncOperation s_pendingOp;
 
@@ -38,6 +39,7 @@ namespace UnityEngine
 			s_frame = 0; s_quit = false; s_time = 0;
 			s_objects.Clear(); s_behaviours.Clear(); s_colliders.Clear(); s_renderers.Clear();
 			s_cameras.Clear(); s_animations.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_overlaps.Clear();
+			s_layersApart = new bool[32, 32];
 			s_pendingScene = -1; s_pendingOp = null;
 			Time.timeScale = 1f; Time.deltaTime = 0f;
 			Input.Reset();
@@ -59,6 +61,9 @@ namespace UnityEngine
 		{
 			Touch t = new Touch(); t.m_fingerId = fingerId; t.m_position = position; t.m_phase = phase; return t;
 		}
+
+		// The project's layer collision matrix (its physics settings): colliders on these two layers never touch.
+		public static void IgnoreLayerCollision(int layer1, int layer2) { s_layersApart[layer1, layer2] = s_layersApart[layer2, layer1] = true; }
 
 		// Fills a component's unset public fields of UnityEngine.Object types with placeholders named after the field.
 		public static void FillPlaceholders(Component c) { Placeholders.FillFields(c); }
@@ -404,6 +409,9 @@ namespace UnityEngine
 					Shape b = shapes[j];
 					if (b.b.min.x > maxX) break;
 					if (a.c.gameObject == b.c.gameObject) continue;
+					// as in Unity: a trigger message needs a trigger, between layers that the matrix lets touch
+					if (!a.c.isTrigger && !b.c.isTrigger) continue;
+					if (s_layersApart[a.c.gameObject.layer, b.c.gameObject.layer]) continue;
 					if (!Overlap(a, b)) continue;
 					Collider c1 = a.c, c2 = b.c;
 					if (c1.m_id > c2.m_id) { Collider t = c1; c1 = c2; c2 = t; }

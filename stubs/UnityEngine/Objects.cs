@@ -77,6 +77,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_dontDestroyOnLoad;
 		[NonSerialized] internal bool m_inScene;
 		[NonSerialized] internal bool m_wasActive;
+		static int s_wakingAsAtBirth;
 		string m_tag = "Untagged";
 		public int layer;
 
@@ -102,7 +103,7 @@ namespace UnityEngine
 			get
 			{
 				for (Transform t = m_transform; t != null; t = t.m_parent)
-					if (!t.m_gameObject.m_activeSelf) return false;
+					if (!t.m_gameObject.m_activeSelf) return s_wakingAsAtBirth > 0 && m_wasActive;
 				return true;
 			}
 		}
@@ -156,7 +157,12 @@ namespace UnityEngine
 					Component c = AddRaw(concrete);
 					Placeholders.FillAssetFields(c);
 					// the prefab's component was awoken with its object, even if the object has been put to sleep since
-					if (c is MonoBehaviour && !m_isAsset && (Live || m_wasActive)) Engine.Awake((MonoBehaviour)c);
+					// (its Awake sees the objects as they were then, active)
+					if (c is MonoBehaviour && !m_isAsset && (Live || m_wasActive))
+					{
+						s_wakingAsAtBirth++;
+						try { Engine.Awake((MonoBehaviour)c); } finally { s_wakingAsAtBirth--; }
+					}
 					return c;
 				}
 			}

@@ -1,0 +1,66 @@
+// Stands in for the missing prefabs' data that the jobs need (layer, sphere collider, a model) and the project's layer collision matrix.
+using System.Reflection;
+using UnityEngine;
+
+public static class Prefabs
+{
+	// One prefab a line: its name (GameController's field, or the Resources name), layer, collider radius and centre height, trigger.
+	struct Entry
+	{
+		public string Name; public int Layer; public float Radius; public float CentreY; public bool Trigger;
+		public Entry(string name, GameController.LAYER layer, float radius, float centreY, bool trigger)
+		{ Name = name; Layer = (int)layer; Radius = radius; CentreY = centreY; Trigger = trigger; }
+	}
+
+	const GameController.LAYER HEROS = GameController.LAYER.HEROS, HEROS_OFF = GameController.LAYER.HEROS_OFFENSIF,
+		ENEMY = GameController.LAYER.ENEMY, ENEMY_OFF = GameController.LAYER.ENEMY_OFFENSIF,
+		ENEMY_BOTH = GameController.LAYER.ENEMY_AND_ENENY_OFFENSIF, ENEMY_GROUND = GameController.LAYER.ENEMY_GROUND;
+
+	static readonly Entry[] Table =
+	{
+		// le heros (son collider est active par HeroScript quand il n'a plus de bouclier) et son bouclier
+		new Entry("Robot0Prefab", HEROS, 10f, 0f, false),
+		new Entry("Robot1Prefab", HEROS, 10f, 0f, false),
+		new Entry("Robot2Prefab", HEROS, 10f, 0f, false),
+		new Entry("Robot3Prefab", HEROS, 10f, 0f, false),
+		new Entry("ShieldherosPrefab", HEROS, 14f, 0f, false),
+		// ses tirs
+		new Entry("BulletWeapon0Prefab", HEROS_OFF, 6f, 0f, true),
+		new Entry("MissilePrefab", HEROS_OFF, 6f, 0f, true),
+		// les tirs ennemis (les missiles se detruisent aussi au tir)
+		new Entry("BulletRedPrefab", ENEMY_OFF, 4f, 0f, true),
+		new Entry("MissileEnemyPrefab", ENEMY_BOTH, 6f, 0f, true),
+		new Entry("Boss1MissilePrefab", ENEMY_BOTH, 10f, 0f, true),
+		// les ennemis volants (EnemyScript active leurs colliders en trigger) et leur bouclier
+		new Entry("SharkPrefab", ENEMY, 20f, 0f, false),
+		new Entry("MantaPrefab", ENEMY, 20f, 0f, false),
+		new Entry("CrabPrefab", ENEMY, 20f, 0f, false),
+		new Entry("SfShip1Prefab", ENEMY, 20f, 0f, false),
+		new Entry("SfShip2Prefab", ENEMY, 20f, 0f, false),
+		new Entry("SfShip3Prefab", ENEMY, 20f, 0f, false),
+		new Entry("HelicoPrefab", ENEMY, 20f, 0f, false),
+		new Entry("ShieldEnemyPrefab", ENEMY, 20f, 0f, false),
+	};
+
+	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.
+	public static void Apply(GameController gc)
+	{
+		foreach (Entry e in Table)
+		{
+			FieldInfo f = typeof(GameController).GetField(e.Name, BindingFlags.Instance | BindingFlags.Public);
+			GameObject go = f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(e.Name);
+			go.layer = e.Layer;
+			SphereCollider c = go.AddComponent<SphereCollider>();
+			c.radius = e.Radius;
+			c.center = new Vector3(0f, e.CentreY, 0f);
+			c.isTrigger = e.Trigger;
+			go.AddComponent<MeshRenderer>();		// its model, seen by the cameras (the lock and the enemies' fire need it seen)
+		}
+		// the hero's side and the enemies' side never hit their own side
+		int[] heros = { (int)HEROS, (int)HEROS_OFF };
+		int[] enemies = { (int)ENEMY, (int)ENEMY_OFF, (int)ENEMY_BOTH, (int)ENEMY_GROUND };
+		foreach (int[] side in new[] { heros, enemies })
+			foreach (int a in side)
+				foreach (int b in side) Engine.IgnoreLayerCollision(a, b);
+	}
+}
