@@ -877,7 +877,7 @@ public partial class GameController : MonoBehaviour
 	// touche retour : pause en jeu, quitter au titre, retour ailleurs
 	static void ManageBackKey()
 	{
-		if (!Input.GetKey(KeyCode.Escape))
+		if (!Input.GetKey(KeyCode.Escape) && ((TheJoyScript.JoyButton & TheJoyScript.JOY_PAUSE) == 0))		// la touche retour ou le bouton pause de la manette
 		{
 			BackRebond = false;
 			return;
