@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Runtime.InteropServices;
 using UnityEngine;
 
 public static class Player
@@ -51,6 +52,9 @@ public static class Player
 		}
 	}
 
+	[DllImport("libc", EntryPoint = "setenv")]
+	static extern int setenv(string name, string value, int overwrite);
+
 	// A fresh player: data folder (created; also EXZEUS2_DATA for the native plug-in), input script, scene 0 loaded.
 	public static void Start(string dataDir, IEnumerable<string> inputScript)
 	{
@@ -60,6 +64,7 @@ public static class Player
 		Directory.CreateDirectory(dataDir);
 		Engine.DataPath = dataDir;
 		Environment.SetEnvironmentVariable("EXZEUS2_DATA", dataDir);
+		if (!OperatingSystem.IsWindows()) setenv("EXZEUS2_DATA", dataDir, 1);	// .NET keeps its own copy: the plug-in's getenv reads the C one
 		Engine.SceneLoader = BuildScene;
 		s_events = ParseInput(inputScript);
 		s_tapsEnding.Clear();
