@@ -4,6 +4,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <stdint.h>
+#include <math.h>
 
 /* ------------------------------------------------------------------ */
 /* Data download (PongScript.Update): the game's data is installed,   */
@@ -220,6 +221,46 @@ static unsigned char *write_double(unsigned char *p, double d)
 	return p;
 }
 
+/* Level 1 (the city) places its two roof-top ground zones (GameScript.Level1's SetFakeY boxes, roofs at  */
+/* y 1007, zones 183-188 and 657-662) and its boss (53968, 533, 57856) in world coordinates: its path     */
+/* runs through them, one radiusY above the roofs and the ground. x, y, z, percentage of each waypoint.  */
+static const double City[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{  7682.0, 1407.0, 18700.0, 0.175 },
+	{  7682.0, 1407.0, 19200.0, 0.195 },
+	{ 20000.0,  400.0, 22000.0, 0.300 },
+	{ 30000.0,  400.0, 25000.0, 0.550 },
+	{ 35536.0, 1407.0, 27100.0, 0.645 },
+	{ 35536.0, 1407.0, 27900.0, 0.675 },
+	{ 45000.0,  400.0, 40000.0, 0.760 },
+	{ 53968.0,  400.0, 56656.0, 1.000 },
+};
+#define CITY_POINTS (int)(sizeof(City) / sizeof(City[0]))
+
+/* One path point: centre, facing dir (yaw and pitch, as Quaternion.LookRotation), radii, percentage, distance. */
+static unsigned char *write_point(unsigned char *p, double x, double y, double z, double dx, double dy, double dz, double perc, double dist)
+{
+	double h = sqrt(dx * dx + dz * dz), yaw = atan2(dx, dz), pitch = -atan2(dy, h);
+	double cy = cos(yaw / 2), sy = sin(yaw / 2), cp = cos(pitch / 2), sp = sin(pitch / 2);
+	double qx = cy * sp, qy = sy * cp, qz = -sy * sp, qw = cy * cp;   /* yaw about y, then pitch about x */
+
+	p = write_double(p, x);                 /* planeCenter */
+	p = write_double(p, y);
+	p = write_double(p, z);
+	p = write_double(p, qx);                /* localToWorldRotation */
+	p = write_double(p, qy);
+	p = write_double(p, qz);
+	p = write_double(p, qw);
+	p = write_double(p, -qx);               /* worldToLocalRotation: its inverse */
+	p = write_double(p, -qy);
+	p = write_double(p, -qz);
+	p = write_double(p, qw);
+	p = write_double(p, PATH_RADIUS_X);
+	p = write_double(p, PATH_RADIUS_Y);
+	p = write_double(p, perc);
+	return write_double(p, dist);
+}
+
 /* Returns the number of path points written (0 for an unknown level). */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
@@ -229,6 +270,22 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
 
+	if (level == 1)
+	{
+		double dist = 0.0;
+		write_u32(p, CITY_POINTS);
+		p += 4;
+		for (i = 0; i < CITY_POINTS; i++)
+		{
+			int a = i < CITY_POINTS - 1 ? i : i - 1;  /* facing the next waypoint (the last one as the segment before) */
+			if (i > 0)
+				dist += sqrt(pow(City[i][0] - City[i - 1][0], 2) + pow(City[i][1] - City[i - 1][1], 2) + pow(City[i][2] - City[i - 1][2], 2));
+			p = write_point(p, City[i][0], City[i][1], City[i][2],
+				City[a + 1][0] - City[a][0], City[a + 1][1] - City[a][1], City[a + 1][2] - City[a][2], City[i][3], dist);
+		}
+		return CITY_POINTS;
+	}
+
 	write_u32(p, PATH_POINTS);
 	p += 4;
 	for (i = 0; i < PATH_POINTS; i++)
@@ -236,21 +293,7 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 		double perc = (double)i / (PATH_POINTS - 1);
 		double dist = perc * PathLength[level];
 
-		p = write_double(p, 0.0);               /* planeCenter */
-		p = write_double(p, PathHeight[level]);
-		p = write_double(p, dist);
-		p = write_double(p, 0.0);               /* localToWorldRotation: identity */
-		p = write_double(p, 0.0);
-		p = write_double(p, 0.0);
-		p = write_double(p, 1.0);
-		p = write_double(p, 0.0);               /* worldToLocalRotation: identity */
-		p = write_double(p, 0.0);
-		p = write_double(p, 0.0);
-		p = write_double(p, 1.0);
-		p = write_double(p, PATH_RADIUS_X);
-		p = write_double(p, PATH_RADIUS_Y);
-		p = write_double(p, perc);
-		p = write_double(p, dist);
+		p = write_point(p, 0.0, PathHeight[level], dist, 0.0, 0.0, 1.0, perc, dist);
 	}
 	return PATH_POINTS;
 }

@@ -135,6 +135,7 @@ public class ShieldEffectScript : MonoBehaviour
 			myCollider.radius=ShieldRadius=rad;
 			myCollider.center=ShieldCenter=offset;
 		}
+		CurrentDamage=0;
 		CurrentDamageEject=false;
 		CurrentDamageFlamme=false;
 		CurrentDamageSlowMotion=false;
