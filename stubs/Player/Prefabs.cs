@@ -40,6 +40,15 @@ public static class Prefabs
 		new Entry("SfShip3Prefab", ENEMY, 20f, 0f, false),
 		new Entry("HelicoPrefab", ENEMY, 20f, 0f, false),
 		new Entry("ShieldEnemyPrefab", ENEMY, 20f, 0f, false),
+		// les ennemis au sol (EnemyGroundScript), debout sur le sol, et leur bouclier
+		new Entry("RaptorPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("Raptor2Prefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("TrooperPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("Trooper2Prefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("CrawlerPrefab", ENEMY_GROUND, 15f, 10f, false),
+		new Entry("DogPrefab", ENEMY_GROUND, 12f, 10f, false),
+		new Entry("Mecha2Prefab", ENEMY_GROUND, 25f, 25f, false),
+		new Entry("ShieldEnemyGroundPrefab", ENEMY_GROUND, 20f, 0f, false),
 	};
 
 	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.
