@@ -1,0 +1,106 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class Level01Tests
+{
+	// le jeu demarre (scene du jeu chargee), puis la phase de jeu du niveau donne, comme apres la carte du niveau
+	static void StartLevel(int level)
+	{
+		Player.Output = TextWriter.Null;
+		GameController.GCO = null;
+		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv01-" + Path.GetRandomFileName()), null);
+		while (GameController.GCO == null || GameController.PhaseGame == GameController.PHASE_GAME.PHASE_boot) Player.Frame();
+		GameController.DataOption.LocalPlay = true;
+		GameController.Init_Debut_Game(false);
+		GameController.J_Level = level;
+		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_game;
+		GameController.InitPhaseGameDone = false;
+	}
+
+	static void Run(int frames)
+	{
+		for (int f = 0; f < frames; f++) Player.Frame();
+	}
+
+	static GameObject[] FlyingEnemies()
+	{
+		return GameController.PoolEnemy.Where(e => e != null && e.active).ToArray();
+	}
+
+	[Fact]
+	public void EachLevelStartsAndItsScriptSendsEnemiesAlongThePath()
+	{
+		foreach (int level in new[] { 10, 0, 1, 2, 3 })
+		{
+			StartLevel(level);
+			Run(900);
+			Assert.Equal(GameController.PHASE_GAME.PHASE_game, GameController.PhaseGame);
+			Assert.True(GameController.Heros_Progression > 10, "niveau " + level);
+			Assert.True(GameScript.index >= 2, "niveau " + level);
+			GameObject[] enemies = FlyingEnemies();
+			Assert.NotEmpty(enemies);
+			// ils viennent autour du heros, le long du chemin
+			Vector3 hero = GameController.TheHeros.transform.position;
+			Assert.Contains(enemies, e => (e.transform.position - hero).magnitude < 3000f);
+		}
+	}
+
+	[Fact]
+	public void AHeroShotDestroysAnEnemyAndScores()
+	{
+		StartLevel(10);
+		Run(700);
+		GameObject enemy = FlyingEnemies()[0];
+		int counted = GameController.EnemyCounted, score = GameController.Heros_Score;
+
+		// un tir du heros juste devant l'ennemi, vers lui : le contact lui envoie ApplyDamage
+		Vector3 at = enemy.transform.position;
+		GameObject bullet = GameController.GetGreenBulletFromPool();
+		bullet.SetActiveRecursively(true);
+		bullet.GetComponent<HeroBulletScript>().Init(at - Vector3.forward * 10f, Quaternion.identity, 127, 0f, 0, 0.5f, 0);
+		Run(2);
+
+		Assert.Equal(counted + 1, GameController.EnemyCounted);
+		Assert.True(GameController.Heros_Score > score);
+		Assert.False(bullet.active);
+	}
+
+	[Fact]
+	public void APickUpTouchesTheHeroOnly()
+	{
+		StartLevel(0);
+		Run(400);
+		int gold = GameController.Heros_Gold;
+		GameController.InsertBonus(GameController.TheHeros.transform.position, BonusScript.BonusType.GOLD, false);
+		Run(2);
+		Assert.True(GameController.Heros_Gold > gold);
+	}
+
+	[Fact]
+	public void AShieldFromThePoolCarriesNoDamage()
+	{
+		StartLevel(10);
+		Run(2);
+		GameObject shield = GameController.GetShieldEnemy();
+		shield.SetActiveRecursively(true);
+		ShieldEffectScript s = shield.GetComponent<ShieldEffectScript>();
+		s.CurrentDamage = 100;		// touche la frame ou son ennemi est mort et l'a rendu
+		s.Init(Vector3.zero, 20f);
+		Assert.Equal(0, s.CurrentDamage);
+	}
+
+	[Fact]
+	public void TheHerosDeathLeadsToTheNameEntry()
+	{
+		StartLevel(10);
+		Run(400);
+		GameController.Heros_Shield = 0;
+		GameController.Heros_Energy = 1;
+		GameController.TheHeros.SendMessage("ApplyDamage", new ColInfo(100, GameController.TheHeros.transform.position, GameController.TheHeros));
+		for (int f = 0; f < 3000 && GameController.PhaseGame == GameController.PHASE_GAME.PHASE_game; f++) Player.Frame();
+		Assert.Equal(0, GameController.Heros_Energy);
+		Assert.Equal(GameController.PHASE_GAME.PHASE_name, GameController.PhaseGame);
+	}
+}
