@@ -4,6 +4,7 @@
 #include <stdlib.h>
 #include <string.h>
 #include <stdint.h>
+#include <math.h>
 
 /* ------------------------------------------------------------------ */
 /* Data download (PongScript.Update): the game's data is installed,   */
@@ -193,7 +194,10 @@ int HighscoreTaskResult(unsigned char *ptr)
 /*   localToWorldRotation xyzw, worldToLocalRotation xyzw, radiusX,    */
 /*   radiusY, percentage (0..1), distanceOnPath.                       */
 /* The real paths are missing art: each level gets a straight path    */
-/* along +z from the origin, long enough for its progression 0..1000. */
+/* along +z from the origin, long enough for its progression 0..1000, */
+/* or, where a level places its scenery and boss away from that line, */
+/* a path through waypoints read from its object table (ground zones)  */
+/* to its boss (GameScript.CreateBoss).                                */
 /* ------------------------------------------------------------------ */
 
 #define PATH_POINTS   33          /* 4 + 33 * 120 = 3964 bytes: fits level 0's 4096-byte buffer */
@@ -205,6 +209,13 @@ int HighscoreTaskResult(unsigned char *ptr)
 static const double PathLength[6] = { 36000.0, 80000.0, 75000.0, 90000.0, 80000.0, 80000.0 };
 /* Height of the path's centre: level 0 in space, the others one radiusY above the ground. */
 static const double PathHeight[6] = { 0.0, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y };
+
+/* Waypoints (x, z), evenly paced: level 2's ground zones about (6500, 1900) and (20300, 7500), */
+/* boss Almas at (34806, 25621); level 3's about (6500, 39000) and (12300, 43800), boss at (-485, 55026). */
+static const double Level2Way[][2] = { { 0, 0 }, { 1500, 2800 }, { 6500, 1900 }, { 19500, 800 }, { 20300, 7500 }, { 28000, 18500 }, { 34806, 25621 } };
+static const double Level3Way[][2] = { { 0, 0 }, { 0, 10000 }, { -2000, 20000 }, { -3000, 33000 }, { 6500, 39000 }, { 12300, 43800 }, { 8000, 49000 }, { -485, 55026 } };
+static const double (*const PathWay[6])[2] = { NULL, NULL, Level2Way, Level3Way, NULL, NULL };
+static const int PathWayCount[6] = { 0, 0, 7, 8, 0, 0 };
 
 static unsigned char *write_double(unsigned char *p, double d)
 {
@@ -229,24 +240,57 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
 
+	double way[2][2] = { { 0, 0 }, { 0, 0 } };
+	const double (*w)[2] = PathWay[level];
+	int n = PathWayCount[level], k = 0;
+	double total = 0, start = 0, seg, x, z, dx, dz, c, sh, ch;
+
+	if (w == NULL)
+	{
+		way[1][1] = PathLength[level];
+		w = (const double (*)[2])way;
+		n = 2;
+	}
+	for (i = 1; i < n; i++)
+		total += hypot(w[i][0] - w[i - 1][0], w[i][1] - w[i - 1][1]);
+
 	write_u32(p, PATH_POINTS);
 	p += 4;
 	for (i = 0; i < PATH_POINTS; i++)
 	{
 		double perc = (double)i / (PATH_POINTS - 1);
-		double dist = perc * PathLength[level];
+		double dist = perc * total;
 
-		p = write_double(p, 0.0);               /* planeCenter */
+		/* the point at this distance along the waypoints, and its segment's heading */
+		seg = hypot(w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1]);
+		while (k < n - 2 && dist > start + seg)
+		{
+			start += seg;
+			k++;
+			seg = hypot(w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1]);
+		}
+		dx = (w[k + 1][0] - w[k][0]) / seg;
+		dz = (w[k + 1][1] - w[k][1]) / seg;
+		x = w[k][0] + dx * (dist - start);
+		z = w[k][1] + dz * (dist - start);
+		/* rotation about y taking +z to (dx, dz): half angle from cos = dz, sin = dx */
+		c = dz;
+		ch = sqrt((1.0 + c) / 2.0);
+		sh = sqrt((1.0 - c) / 2.0);
+		if (dx < 0)
+			sh = -sh;
+
+		p = write_double(p, x);                 /* planeCenter */
 		p = write_double(p, PathHeight[level]);
-		p = write_double(p, dist);
-		p = write_double(p, 0.0);               /* localToWorldRotation: identity */
+		p = write_double(p, z);
+		p = write_double(p, 0.0);               /* localToWorldRotation */
+		p = write_double(p, sh);
 		p = write_double(p, 0.0);
+		p = write_double(p, ch);
+		p = write_double(p, 0.0);               /* worldToLocalRotation: its inverse */
+		p = write_double(p, -sh);
 		p = write_double(p, 0.0);
-		p = write_double(p, 1.0);
-		p = write_double(p, 0.0);               /* worldToLocalRotation: identity */
-		p = write_double(p, 0.0);
-		p = write_double(p, 0.0);
-		p = write_double(p, 1.0);
+		p = write_double(p, ch);
 		p = write_double(p, PATH_RADIUS_X);
 		p = write_double(p, PATH_RADIUS_Y);
 		p = write_double(p, perc);
