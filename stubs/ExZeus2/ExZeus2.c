@@ -267,14 +267,15 @@ static unsigned char *write_point(unsigned char *p, double x, double y, double z
 	return write_double(p, dist);
 }
 
-/* Returns the number of path points written (0 for an unknown level): PATH_POINTS points */
-/* evenly spaced along the waypoints, each facing along its segment.                       */
+/* Returns the number of path points written (0 for an unknown level): the waypoints themselves (a ground */
+/* zone's stretch is exact) and points evenly spread between them, at most PATH_POINTS, each facing along  */
+/* its segment.                                                                                            */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
 	unsigned char *p = ptr;
 	const double (*w)[4];
-	double len[16], total = 0, start = 0, dist, t;
-	int i, k = 0, n;
+	double len[16], total = 0, dist = 0, t;
+	int pieces[16], i, j, k, n, count = 1;
 
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
@@ -285,17 +286,23 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 		len[i - 1] = sqrt(pow(w[i][0] - w[i - 1][0], 2) + pow(w[i][1] - w[i - 1][1], 2) + pow(w[i][2] - w[i - 1][2], 2));
 		total += len[i - 1];
 	}
-
-	write_u32(p, PATH_POINTS);
-	p += 4;
-	for (i = 0; i < PATH_POINTS; i++)
+	for (k = 0; k < n - 1; k++)
 	{
-		dist = total * i / (PATH_POINTS - 1);
-		while (k < n - 2 && dist > start + len[k])
-			start += len[k++];
-		t = (dist - start) / len[k];
-		p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
-			w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist);
+		pieces[k] = 1 + (int)(len[k] / total * (PATH_POINTS - n));
+		count += pieces[k];
 	}
-	return PATH_POINTS;
+
+	write_u32(p, count);
+	p += 4;
+	for (k = 0; k < n - 1; k++)
+	{
+		for (j = 0; j < pieces[k] + (k == n - 2); j++)   /* the last segment also writes its end */
+		{
+			t = (double)j / pieces[k];
+			p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
+				w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist + t * len[k]);
+		}
+		dist += len[k];
+	}
+	return count;
 }
