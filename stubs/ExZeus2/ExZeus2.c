@@ -206,15 +206,16 @@ int HighscoreTaskResult(unsigned char *ptr)
 /* Level 0 (space) holds level0script's corridor segments (the last at z = 33970).                         */
 static const double Level0Way[][4] = { { 0, 0, 0, 0 }, { 0, 0, 36000, 1 } };
 /* Level 1 (the city) places its two roof-top ground zones (GameScript.Level1's SetFakeY boxes, roofs at    */
-/* y 1007, zones 183-188 and 657-662) and its boss (53968, 533, 57856): one radiusY above roofs and ground. */
+/* y 1007, zones 183-188 and 657-662, paced as the level, 90 units a thousandth) and its boss (53968, 533, 57856), */
+/* one radiusY above roofs and ground. */
 static const double Level1Way[][4] = {
 	{     0.0,  400.0,     0.0, 0.000 },
-	{  7682.0, 1407.0, 18700.0, 0.175 },
-	{  7682.0, 1407.0, 19200.0, 0.195 },
+	{  7682.0, 1407.0, 18830.0, 0.1825 },
+	{  7682.0, 1407.0, 19290.0, 0.1876 },
 	{ 20000.0,  400.0, 22000.0, 0.300 },
 	{ 30000.0,  400.0, 25000.0, 0.550 },
-	{ 35536.0, 1407.0, 27100.0, 0.645 },
-	{ 35536.0, 1407.0, 27900.0, 0.675 },
+	{ 35536.0, 1407.0, 27300.0, 0.6565 },
+	{ 35536.0, 1407.0, 27760.0, 0.6616 },
 	{ 45000.0,  400.0, 40000.0, 0.760 },
 	{ 53968.0,  400.0, 56656.0, 1.000 },
 };
@@ -269,7 +270,7 @@ static unsigned char *write_point(unsigned char *p, double x, double y, double z
 
 /* Returns the number of path points written (0 for an unknown level): the waypoints themselves (a ground */
 /* zone's stretch is exact) and points evenly spread between them, at most PATH_POINTS, each facing along  */
-/* its segment.                                                                                            */
+/* its segment, the path turning in the last 50 units before a waypoint.                                   */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
 	unsigned char *p = ptr;
@@ -288,17 +289,21 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 	}
 	for (k = 0; k < n - 1; k++)
 	{
-		pieces[k] = 1 + (int)(len[k] / total * (PATH_POINTS - n));
-		count += pieces[k];
+		pieces[k] = 1 + (int)(len[k] / total * (PATH_POINTS - 2 * n + 2));
+		count += pieces[k] + (k < n - 2);
 	}
 
 	write_u32(p, count);
 	p += 4;
 	for (k = 0; k < n - 1; k++)
 	{
-		for (j = 0; j < pieces[k] + (k == n - 2); j++)   /* the last segment also writes its end */
+		for (j = 0; j <= pieces[k]; j++)   /* a turn: a point just before it still faces along the segment; the end */
 		{
 			t = (double)j / pieces[k];
+			if (j == pieces[k] && k < n - 2)
+				t = 1.0 - 50.0 / len[k];
+			else if (j == pieces[k])
+				t = 1.0;
 			p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
 				w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist + t * len[k]);
 		}

@@ -51,19 +51,39 @@ public static class Prefabs
 		new Entry("ShieldEnemyGroundPrefab", ENEMY_GROUND, 20f, 0f, false),
 	};
 
+	// The ground enemies' script (EnemyGroundScript) as their prefab set it: their kind, the height their lock aims at (their body).
+	static readonly object[][] Scripts =
+	{
+		new object[] { "TrooperPrefab", "TheType", EnemyGroundScript.TagType.TROOPER, "TargetOffsetY", 15f },
+		new object[] { "Trooper2Prefab", "TheType", EnemyGroundScript.TagType.ALIEN, "TargetOffsetY", 15f },
+		new object[] { "DogPrefab", "TheType", EnemyGroundScript.TagType.DOG, "TargetOffsetY", 10f },
+		new object[] { "Mecha2Prefab", "TheType", EnemyGroundScript.TagType.MECHA2, "TargetOffsetY", 25f },
+	};
+
+	// The scene's prefab (GameController's field) or the Resources one of that name.
+	static GameObject Prefab(GameController gc, string name)
+	{
+		FieldInfo f = typeof(GameController).GetField(name, BindingFlags.Instance | BindingFlags.Public);
+		return f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(name);
+	}
+
 	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.
 	public static void Apply(GameController gc)
 	{
 		foreach (Entry e in Table)
 		{
-			FieldInfo f = typeof(GameController).GetField(e.Name, BindingFlags.Instance | BindingFlags.Public);
-			GameObject go = f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(e.Name);
+			GameObject go = Prefab(gc, e.Name);
 			go.layer = e.Layer;
 			SphereCollider c = go.AddComponent<SphereCollider>();
 			c.radius = e.Radius;
 			c.center = new Vector3(0f, e.CentreY, 0f);
 			c.isTrigger = e.Trigger;
 			go.AddComponent<MeshRenderer>();		// its model, seen by the cameras (the lock and the enemies' fire need it seen)
+		}
+		foreach (object[] row in Scripts)
+		{
+			EnemyGroundScript script = Prefab(gc, (string)row[0]).AddComponent<EnemyGroundScript>();
+			for (int i = 1; i < row.Length; i += 2) script.GetType().GetField((string)row[i]).SetValue(script, row[i + 1]);
 		}
 		// the hero's side and the enemies' side never hit their own side
 		int[] heros = { (int)HEROS, (int)HEROS_OFF };
