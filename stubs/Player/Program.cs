@@ -59,6 +59,9 @@ public static class Player
 	public static void Start(string dataDir, IEnumerable<string> inputScript)
 	{
 		Engine.Reset();
+		// a fresh process: no game scene yet (the game's statics would start so)
+		GameController.GCO = null;
+		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;
 		if (string.IsNullOrEmpty(dataDir)) dataDir = Path.Combine(Directory.GetCurrentDirectory(), "data");
 		dataDir = Path.GetFullPath(dataDir);
 		Directory.CreateDirectory(dataDir);

@@ -9,7 +9,6 @@ public class Level01Tests
 	static void StartLevel(int level)
 	{
 		Player.Output = TextWriter.Null;
-		GameController.GCO = null;
 		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv01-" + Path.GetRandomFileName()), null);
 		while (GameController.GCO == null || GameController.PhaseGame == GameController.PHASE_GAME.PHASE_boot) Player.Frame();
 		GameController.DataOption.LocalPlay = true;
