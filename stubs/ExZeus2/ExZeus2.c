@@ -195,9 +195,7 @@ int HighscoreTaskResult(unsigned char *ptr)
 /*   radiusY, percentage (0..1), distanceOnPath.                       */
 /* The real paths are missing art: each level gets a straight path    */
 /* along +z from the origin, long enough for its progression 0..1000, */
-/* or, where a level places its scenery and boss away from that line, */
-/* a path through waypoints read from its object table (ground zones)  */
-/* to its boss (GameScript.CreateBoss).                                */
+/* or a path through waypoints where its script places things (Way).  */
 /* ------------------------------------------------------------------ */
 
 #define PATH_POINTS   33          /* 4 + 33 * 120 = 3964 bytes: fits level 0's 4096-byte buffer */
@@ -209,13 +207,6 @@ int HighscoreTaskResult(unsigned char *ptr)
 static const double PathLength[6] = { 36000.0, 80000.0, 75000.0, 90000.0, 80000.0, 80000.0 };
 /* Height of the path's centre: level 0 in space, the others one radiusY above the ground. */
 static const double PathHeight[6] = { 0.0, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y };
-
-/* Waypoints (x, z), evenly paced: level 2's ground zones about (6500, 1900) and (20300, 7500), */
-/* boss Almas at (34806, 25621); level 3's about (6500, 39000) and (12300, 43800), boss at (-485, 55026). */
-static const double Level2Way[][2] = { { 0, 0 }, { 1500, 2800 }, { 6500, 1900 }, { 19500, 800 }, { 20300, 7500 }, { 28000, 18500 }, { 34806, 25621 } };
-static const double Level3Way[][2] = { { 0, 0 }, { 0, 10000 }, { -2000, 20000 }, { -3000, 33000 }, { 6500, 39000 }, { 12300, 43800 }, { 8000, 49000 }, { -485, 55026 } };
-static const double (*const PathWay[6])[2] = { NULL, NULL, Level2Way, Level3Way, NULL, NULL };
-static const int PathWayCount[6] = { 0, 0, 7, 8, 0, 0 };
 
 static unsigned char *write_double(unsigned char *p, double d)
 {
@@ -231,6 +222,78 @@ static unsigned char *write_double(unsigned char *p, double d)
 	return p;
 }
 
+/* Level 1 (the city) places its two roof-top ground zones (GameScript.Level1's SetFakeY boxes, roofs at  */
+/* y 1007, zones 183-188 and 657-662) and its boss (53968, 533, 57856) in world coordinates: its path     */
+/* runs through them, one radiusY above the roofs and the ground. x, y, z, percentage of each waypoint.  */
+static const double City[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{  7682.0, 1407.0, 18700.0, 0.175 },
+	{  7682.0, 1407.0, 19200.0, 0.195 },
+	{ 20000.0,  400.0, 22000.0, 0.300 },
+	{ 30000.0,  400.0, 25000.0, 0.550 },
+	{ 35536.0, 1407.0, 27100.0, 0.645 },
+	{ 35536.0, 1407.0, 27900.0, 0.675 },
+	{ 45000.0,  400.0, 40000.0, 0.760 },
+	{ 53968.0,  400.0, 56656.0, 1.000 },
+};
+#define CITY_POINTS (int)(sizeof(City) / sizeof(City[0]))
+
+/* Level 2 (snow field) and level 3 (desert) likewise: their ground zones (GameScript.Level2/Level3's SetGroundZone, */
+/* near the rolling barrels of their object tables) and their boss (Almas at (34806, 24, 25621), level 3's at      */
+/* (-485, 142, 55026)).                                                                                            */
+static const double Snow[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{  1500.0,  400.0,  2800.0, 0.060 },
+	{  6000.0,  400.0,  1950.0, 0.160 },
+	{  6900.0,  400.0,  1850.0, 0.183 },
+	{ 19500.0,  400.0,   800.0, 0.450 },
+	{ 20300.0,  400.0,  7000.0, 0.590 },
+	{ 20400.0,  400.0,  8000.0, 0.615 },
+	{ 23370.0,  400.0, 14266.0, 0.770 },
+	{ 28390.0,  400.0, 19647.0, 0.900 },
+	{ 34806.0,  400.0, 25621.0, 1.000 },
+};
+static const double Desert[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{     0.0,  400.0, 10000.0, 0.140 },
+	{ -2000.0,  400.0, 20000.0, 0.290 },
+	{ -2300.0,  400.0, 23500.0, 0.341 },
+	{ -3000.0,  400.0, 33000.0, 0.500 },
+	{  6500.0,  400.0, 39000.0, 0.654 },
+	{  7700.0,  400.0, 40000.0, 0.680 },
+	{ 12200.0,  400.0, 43500.0, 0.789 },
+	{ 12000.0,  400.0, 44500.0, 0.806 },
+	{  8000.0,  400.0, 49000.0, 0.900 },
+	{  -485.0,  400.0, 55026.0, 1.000 },
+};
+/* The waypoints of each level (NULL: the straight path). */
+static const double (*const Way[6])[4] = { NULL, City, Snow, Desert, NULL, NULL };
+static const int WayPoints[6] = { 0, CITY_POINTS, (int)(sizeof(Snow) / sizeof(Snow[0])), (int)(sizeof(Desert) / sizeof(Desert[0])), 0, 0 };
+
+/* One path point: centre, facing dir (yaw and pitch, as Quaternion.LookRotation), radii, percentage, distance. */
+static unsigned char *write_point(unsigned char *p, double x, double y, double z, double dx, double dy, double dz, double perc, double dist)
+{
+	double h = sqrt(dx * dx + dz * dz), yaw = atan2(dx, dz), pitch = -atan2(dy, h);
+	double cy = cos(yaw / 2), sy = sin(yaw / 2), cp = cos(pitch / 2), sp = sin(pitch / 2);
+	double qx = cy * sp, qy = sy * cp, qz = -sy * sp, qw = cy * cp;   /* yaw about y, then pitch about x */
+
+	p = write_double(p, x);                 /* planeCenter */
+	p = write_double(p, y);
+	p = write_double(p, z);
+	p = write_double(p, qx);                /* localToWorldRotation */
+	p = write_double(p, qy);
+	p = write_double(p, qz);
+	p = write_double(p, qw);
+	p = write_double(p, -qx);               /* worldToLocalRotation: its inverse */
+	p = write_double(p, -qy);
+	p = write_double(p, -qz);
+	p = write_double(p, qw);
+	p = write_double(p, PATH_RADIUS_X);
+	p = write_double(p, PATH_RADIUS_Y);
+	p = write_double(p, perc);
+	return write_double(p, dist);
+}
+
 /* Returns the number of path points written (0 for an unknown level). */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
@@ -240,61 +303,31 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
 
-	double way[2][2] = { { 0, 0 }, { 0, 0 } };
-	const double (*w)[2] = PathWay[level];
-	int n = PathWayCount[level], k = 0;
-	double total = 0, start = 0, seg, x, z, dx, dz, c, sh, ch;
-
-	if (w == NULL)
+	if (Way[level] != NULL)
 	{
-		way[1][1] = PathLength[level];
-		w = (const double (*)[2])way;
-		n = 2;
+		const double (*w)[4] = Way[level];
+		double dist = 0.0;
+		write_u32(p, WayPoints[level]);
+		p += 4;
+		for (i = 0; i < WayPoints[level]; i++)
+		{
+			int a = i < WayPoints[level] - 1 ? i : i - 1;  /* facing the next waypoint (the last one as the segment before) */
+			if (i > 0)
+				dist += sqrt(pow(w[i][0] - w[i - 1][0], 2) + pow(w[i][1] - w[i - 1][1], 2) + pow(w[i][2] - w[i - 1][2], 2));
+			p = write_point(p, w[i][0], w[i][1], w[i][2],
+				w[a + 1][0] - w[a][0], w[a + 1][1] - w[a][1], w[a + 1][2] - w[a][2], w[i][3], dist);
+		}
+		return WayPoints[level];
 	}
-	for (i = 1; i < n; i++)
-		total += hypot(w[i][0] - w[i - 1][0], w[i][1] - w[i - 1][1]);
 
 	write_u32(p, PATH_POINTS);
 	p += 4;
 	for (i = 0; i < PATH_POINTS; i++)
 	{
 		double perc = (double)i / (PATH_POINTS - 1);
-		double dist = perc * total;
+		double dist = perc * PathLength[level];
 
-		/* the point at this distance along the waypoints, and its segment's heading */
-		seg = hypot(w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1]);
-		while (k < n - 2 && dist > start + seg)
-		{
-			start += seg;
-			k++;
-			seg = hypot(w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1]);
-		}
-		dx = (w[k + 1][0] - w[k][0]) / seg;
-		dz = (w[k + 1][1] - w[k][1]) / seg;
-		x = w[k][0] + dx * (dist - start);
-		z = w[k][1] + dz * (dist - start);
-		/* rotation about y taking +z to (dx, dz): half angle from cos = dz, sin = dx */
-		c = dz;
-		ch = sqrt((1.0 + c) / 2.0);
-		sh = sqrt((1.0 - c) / 2.0);
-		if (dx < 0)
-			sh = -sh;
-
-		p = write_double(p, x);                 /* planeCenter */
-		p = write_double(p, PathHeight[level]);
-		p = write_double(p, z);
-		p = write_double(p, 0.0);               /* localToWorldRotation */
-		p = write_double(p, sh);
-		p = write_double(p, 0.0);
-		p = write_double(p, ch);
-		p = write_double(p, 0.0);               /* worldToLocalRotation: its inverse */
-		p = write_double(p, -sh);
-		p = write_double(p, 0.0);
-		p = write_double(p, ch);
-		p = write_double(p, PATH_RADIUS_X);
-		p = write_double(p, PATH_RADIUS_Y);
-		p = write_double(p, perc);
-		p = write_double(p, dist);
+		p = write_point(p, 0.0, PathHeight[level], dist, 0.0, 0.0, 1.0, perc, dist);
 	}
 	return PATH_POINTS;
 }
