@@ -40,6 +40,18 @@ public static class Prefabs
 		new Entry("SfShip3Prefab", ENEMY, 20f, 0f, false),
 		new Entry("HelicoPrefab", ENEMY, 20f, 0f, false),
 		new Entry("ShieldEnemyPrefab", ENEMY, 20f, 0f, false),
+		// niveaux 2 et 3 : les volants du desert, les ennemis au sol (pieds au sol, le heros a 17 au-dessus)
+		new Entry("L3Ship1Prefab", ENEMY, 20f, 0f, false),
+		new Entry("L3BomberPrefab", ENEMY, 20f, 0f, false),
+		new Entry("TrooperPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("Trooper2Prefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("CrawlerPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("RaptorPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("Raptor2Prefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("MechaPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("L3MechaPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("L3WormPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("L3Worm2Prefab", ENEMY_GROUND, 15f, 15f, false),
 	};
 
 	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.

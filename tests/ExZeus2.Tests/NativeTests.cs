@@ -74,7 +74,7 @@ public class NativeTests
 	public void LevelPathMapRunsFromStartToEnd()
 	{
 		byte[] buf = new byte[16384];
-		NativeCalls.InitHeroEnergyFcn(3, ref buf);
+		NativeCalls.InitHeroEnergyFcn(0, ref buf);
 		LevelPathManager path = new LevelPathManager(buf, 1f);
 
 		MovementPathData plane = new MovementPathData();
