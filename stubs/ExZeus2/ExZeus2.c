@@ -188,25 +188,50 @@ int HighscoreTaskResult(unsigned char *ptr)
 	return NetResultLen;
 }
 
-/* ------------------------------------------------------------------ */
 /* Level path map (level scripts, read by MovementPath.Read):          */
 /*   int32 numPathPoints, then per point 15 doubles LE: planeCenter xyz, */
 /*   localToWorldRotation xyzw, worldToLocalRotation xyzw, radiusX,    */
 /*   radiusY, percentage (0..1), distanceOnPath.                       */
-/* The real paths are missing art: each level gets a straight path    */
-/* along +z from the origin, long enough for its progression 0..1000, */
-/* or a path through waypoints where its script places things (Way).  */
+/* The real paths are missing art: each level's path runs through a    */
+/* few waypoints (x, y, z, percentage of the level there): a straight  */
+/* line along +z, or, where a level places its ground zones and boss   */
+/* away from that line, through them (object tables, GameScript).      */
 /* ------------------------------------------------------------------ */
 
 #define PATH_POINTS   33          /* 4 + 33 * 120 = 3964 bytes: fits level 0's 4096-byte buffer */
 #define PATH_RADIUS_X 600.0
 #define PATH_RADIUS_Y 400.0
+#define H             PATH_RADIUS_Y   /* one radiusY above the ground */
 
-/* Lengths: level 0 holds level0script's corridor segments (the last at z = 33970); */
-/* levels 1-5 about 4000 units per 5 % as in the level object tables (2, 3, 4).      */
-static const double PathLength[6] = { 36000.0, 80000.0, 75000.0, 90000.0, 80000.0, 80000.0 };
-/* Height of the path's centre: level 0 in space, the others one radiusY above the ground. */
-static const double PathHeight[6] = { 0.0, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y, PATH_RADIUS_Y };
+/* Level 0 (space) holds level0script's corridor segments (the last at z = 33970).                         */
+static const double Level0Way[][4] = { { 0, 0, 0, 0 }, { 0, 0, 36000, 1 } };
+/* Level 1 (the city) places its two roof-top ground zones (GameScript.Level1's SetFakeY boxes, roofs at    */
+/* y 1007, zones 183-188 and 657-662) and its boss (53968, 533, 57856): one radiusY above roofs and ground. */
+static const double Level1Way[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{  7682.0, 1407.0, 18700.0, 0.175 },
+	{  7682.0, 1407.0, 19200.0, 0.195 },
+	{ 20000.0,  400.0, 22000.0, 0.300 },
+	{ 30000.0,  400.0, 25000.0, 0.550 },
+	{ 35536.0, 1407.0, 27100.0, 0.645 },
+	{ 35536.0, 1407.0, 27900.0, 0.675 },
+	{ 45000.0,  400.0, 40000.0, 0.760 },
+	{ 53968.0,  400.0, 56656.0, 1.000 },
+};
+/* Level 2's ground zones 160-183 and 590-615 by its rolling barrels (about (6500, 1900) and (20300, 7500)), */
+/* boss Almas at (34806, 25621).                                                                             */
+static const double Level2Way[][4] = { { 0, H, 0, 0 }, { 1500, H, 2800, 0.06 }, { 6000, H, 1950, 0.16 }, { 6900, H, 1850, 0.183 },
+	{ 19500, H, 800, 0.45 }, { 20300, H, 7000, 0.59 }, { 20400, H, 8000, 0.615 }, { 23370, H, 14266, 0.77 }, { 28390, H, 19647, 0.9 },
+	{ 34806, H, 25621, 1 } };
+/* Level 3's ground zones 341-349 (then the buggy to 605), 654-680 and 789-806 by its rolling barrels (about  */
+/* (6500, 39000) and (12300, 43800)), boss at (-485, 55026).                                                  */
+static const double Level3Way[][4] = { { 0, H, 0, 0 }, { 0, H, 10000, 0.14 }, { -2000, H, 20000, 0.29 }, { -2300, H, 23500, 0.341 },
+	{ -3000, H, 33000, 0.5 }, { 6500, H, 39000, 0.654 }, { 7700, H, 40000, 0.68 }, { 12200, H, 43500, 0.789 }, { 12000, H, 44500, 0.806 },
+	{ 8000, H, 49000, 0.9 }, { -485, H, 55026, 1 } };
+/* Levels 4 and 5: about 4000 units per 5 % as in the level object tables.                                 */
+static const double Level45Way[][4] = { { 0, H, 0, 0 }, { 0, H, 80000, 1 } };
+static const double (*const PathWay[6])[4] = { Level0Way, Level1Way, Level2Way, Level3Way, Level45Way, Level45Way };
+static const int PathWayCount[6] = { 2, 9, 10, 11, 2, 2 };
 
 static unsigned char *write_double(unsigned char *p, double d)
 {
@@ -221,54 +246,6 @@ static unsigned char *write_double(unsigned char *p, double d)
 	}
 	return p;
 }
-
-/* Level 1 (the city) places its two roof-top ground zones (GameScript.Level1's SetFakeY boxes, roofs at  */
-/* y 1007, zones 183-188 and 657-662) and its boss (53968, 533, 57856) in world coordinates: its path     */
-/* runs through them, one radiusY above the roofs and the ground. x, y, z, percentage of each waypoint.  */
-static const double City[][4] = {
-	{     0.0,  400.0,     0.0, 0.000 },
-	{  7682.0, 1407.0, 18700.0, 0.175 },
-	{  7682.0, 1407.0, 19200.0, 0.195 },
-	{ 20000.0,  400.0, 22000.0, 0.300 },
-	{ 30000.0,  400.0, 25000.0, 0.550 },
-	{ 35536.0, 1407.0, 27100.0, 0.645 },
-	{ 35536.0, 1407.0, 27900.0, 0.675 },
-	{ 45000.0,  400.0, 40000.0, 0.760 },
-	{ 53968.0,  400.0, 56656.0, 1.000 },
-};
-#define CITY_POINTS (int)(sizeof(City) / sizeof(City[0]))
-
-/* Level 2 (snow field) and level 3 (desert) likewise: their ground zones (GameScript.Level2/Level3's SetGroundZone, */
-/* near the rolling barrels of their object tables) and their boss (Almas at (34806, 24, 25621), level 3's at      */
-/* (-485, 142, 55026)).                                                                                            */
-static const double Snow[][4] = {
-	{     0.0,  400.0,     0.0, 0.000 },
-	{  1500.0,  400.0,  2800.0, 0.060 },
-	{  6000.0,  400.0,  1950.0, 0.160 },
-	{  6900.0,  400.0,  1850.0, 0.183 },
-	{ 19500.0,  400.0,   800.0, 0.450 },
-	{ 20300.0,  400.0,  7000.0, 0.590 },
-	{ 20400.0,  400.0,  8000.0, 0.615 },
-	{ 23370.0,  400.0, 14266.0, 0.770 },
-	{ 28390.0,  400.0, 19647.0, 0.900 },
-	{ 34806.0,  400.0, 25621.0, 1.000 },
-};
-static const double Desert[][4] = {
-	{     0.0,  400.0,     0.0, 0.000 },
-	{     0.0,  400.0, 10000.0, 0.140 },
-	{ -2000.0,  400.0, 20000.0, 0.290 },
-	{ -2300.0,  400.0, 23500.0, 0.341 },
-	{ -3000.0,  400.0, 33000.0, 0.500 },
-	{  6500.0,  400.0, 39000.0, 0.654 },
-	{  7700.0,  400.0, 40000.0, 0.680 },
-	{ 12200.0,  400.0, 43500.0, 0.789 },
-	{ 12000.0,  400.0, 44500.0, 0.806 },
-	{  8000.0,  400.0, 49000.0, 0.900 },
-	{  -485.0,  400.0, 55026.0, 1.000 },
-};
-/* The waypoints of each level (NULL: the straight path). */
-static const double (*const Way[6])[4] = { NULL, City, Snow, Desert, NULL, NULL };
-static const int WayPoints[6] = { 0, CITY_POINTS, (int)(sizeof(Snow) / sizeof(Snow[0])), (int)(sizeof(Desert) / sizeof(Desert[0])), 0, 0 };
 
 /* One path point: centre, facing dir (yaw and pitch, as Quaternion.LookRotation), radii, percentage, distance. */
 static unsigned char *write_point(unsigned char *p, double x, double y, double z, double dx, double dy, double dz, double perc, double dist)
@@ -294,40 +271,35 @@ static unsigned char *write_point(unsigned char *p, double x, double y, double z
 	return write_double(p, dist);
 }
 
-/* Returns the number of path points written (0 for an unknown level). */
+/* Returns the number of path points written (0 for an unknown level): PATH_POINTS points */
+/* evenly spaced along the waypoints, each facing along its segment.                       */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
 	unsigned char *p = ptr;
-	int i;
+	const double (*w)[4];
+	double len[16], total = 0, start = 0, dist, t;
+	int i, k = 0, n;
 
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
-
-	if (Way[level] != NULL)
+	w = PathWay[level];
+	n = PathWayCount[level];
+	for (i = 1; i < n; i++)
 	{
-		const double (*w)[4] = Way[level];
-		double dist = 0.0;
-		write_u32(p, WayPoints[level]);
-		p += 4;
-		for (i = 0; i < WayPoints[level]; i++)
-		{
-			int a = i < WayPoints[level] - 1 ? i : i - 1;  /* facing the next waypoint (the last one as the segment before) */
-			if (i > 0)
-				dist += sqrt(pow(w[i][0] - w[i - 1][0], 2) + pow(w[i][1] - w[i - 1][1], 2) + pow(w[i][2] - w[i - 1][2], 2));
-			p = write_point(p, w[i][0], w[i][1], w[i][2],
-				w[a + 1][0] - w[a][0], w[a + 1][1] - w[a][1], w[a + 1][2] - w[a][2], w[i][3], dist);
-		}
-		return WayPoints[level];
+		len[i - 1] = sqrt(pow(w[i][0] - w[i - 1][0], 2) + pow(w[i][1] - w[i - 1][1], 2) + pow(w[i][2] - w[i - 1][2], 2));
+		total += len[i - 1];
 	}
 
 	write_u32(p, PATH_POINTS);
 	p += 4;
 	for (i = 0; i < PATH_POINTS; i++)
 	{
-		double perc = (double)i / (PATH_POINTS - 1);
-		double dist = perc * PathLength[level];
-
-		p = write_point(p, 0.0, PathHeight[level], dist, 0.0, 0.0, 1.0, perc, dist);
+		dist = total * i / (PATH_POINTS - 1);
+		while (k < n - 2 && dist > start + len[k])
+			start += len[k++];
+		t = (dist - start) / len[k];
+		p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
+			w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist);
 	}
 	return PATH_POINTS;
 }
