@@ -224,10 +224,18 @@ static const double Level2Way[][4] = { { 0, H, 0, 0 }, { 1500, H, 2800, 0.062 },
 /* Level 3's ground zones about (6500, 39000) and (12300, 43800), boss at (-485, 55026); evenly paced.      */
 static const double Level3Way[][4] = { { 0, H, 0, 0 }, { 0, H, 10000, 0.145 }, { -2000, H, 20000, 0.292 }, { -3000, H, 33000, 0.481 },
 	{ 6500, H, 39000, 0.643 }, { 12300, H, 43800, 0.752 }, { 8000, H, 49000, 0.85 }, { -485, H, 55026, 1 } };
-/* Levels 4 and 5: about 4000 units per 5 % as in the level object tables.                                 */
-static const double Level45Way[][4] = { { 0, H, 0, 0 }, { 0, H, 80000, 1 } };
-static const double (*const PathWay[6])[4] = { Level0Way, Level1Way, Level2Way, Level3Way, Level45Way, Level45Way };
-static const int PathWayCount[6] = { 2, 9, 7, 8, 2, 2 };
+/* Level 4: from the origin (LevelPathManager.UpdatePathData measures its first step from there), where its */
+/* object table's objects gather, 5 % (their 4000 units of sight) after they appear, through the two turret */
+/* platforms (GameScript.Level4's SetFakeY, zones 470-474 and 634-637) to Drakein at (-21353, 32449).       */
+static const double Level4Way[][4] = { { 0, H, 0, 0 }, { -46, H, 4550, 0.123 }, { 2650, H, 12196, 0.233 },
+	{ 4067, H, 18718, 0.325 }, { 4305, H, 25564, 0.418 }, { 3902, H, 29135, 0.472 }, { 3066, H, 33352, 0.526 },
+	{ 3315, H, 37214, 0.578 }, { 416, H, 40023, 0.635 }, { -6237, H, 42232, 0.730 }, { -12778, H, 39489, 0.828 },
+	{ -18013, H, 35684, 0.915 }, { -21353, H, 32449, 0.980 }, { -22300, H, 31400, 1 } };
+/* Level 5: straight along +z as its object table (about 4000 units per 5 %), then to Exteros at (10961, 70758). */
+static const double Level5Way[][4] = { { 0, H, 0, 0 }, { 0, H, 64000, 0.8 }, { 5000, H, 69500, 0.8975 },
+	{ 10961, H, 70758, 0.995 }, { 11400, H, 70850, 1 } };
+static const double (*const PathWay[6])[4] = { Level0Way, Level1Way, Level2Way, Level3Way, Level4Way, Level5Way };
+static const int PathWayCount[6] = { 2, 9, 7, 8, 14, 5 };
 
 static unsigned char *write_double(unsigned char *p, double d)
 {
