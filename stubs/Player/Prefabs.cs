@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class Prefabs
 {
-	// One prefab a line: its name (GameController's field, or the Resources name), layer, collider radius and centre height, trigger.
+	// One prefab a line: its name (GameController's field, or the Resources name; "/child" for a named child), layer, collider radius and centre height, trigger.
 	struct Entry
 	{
 		public string Name; public int Layer; public float Radius; public float CentreY; public bool Trigger;
@@ -40,6 +40,16 @@ public static class Prefabs
 		new Entry("SfShip3Prefab", ENEMY, 20f, 0f, false),
 		new Entry("HelicoPrefab", ENEMY, 20f, 0f, false),
 		new Entry("ShieldEnemyPrefab", ENEMY, 20f, 0f, false),
+		// niveaux 4 et 5 : leurs ennemis au sol, et les points faibles (enfants nommes) de Drakein et d'Exteros
+		new Entry("LavaTrollPrefab", ENEMY_GROUND, 25f, 25f, false),
+		new Entry("GargoylePrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("EnemyBallPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("DragonPrefab/Bip01 HeadNub", ENEMY, 80f, 0f, false),
+		new Entry("DragonPrefab/Bip01 R Hand", ENEMY, 60f, 0f, false),
+		new Entry("DragonPrefab/Bip01 L Hand", ENEMY, 60f, 0f, false),
+		new Entry("KnightPrefab/Bip01 Head", ENEMY, 50f, 0f, false),
+		new Entry("KnightPrefab/Bip01 Spine1", ENEMY, 80f, 0f, false),
+		new Entry("KnightPrefab/Bip01 L Hand", ENEMY, 50f, 0f, false),
 	};
 
 	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.
@@ -47,8 +57,10 @@ public static class Prefabs
 	{
 		foreach (Entry e in Table)
 		{
-			FieldInfo f = typeof(GameController).GetField(e.Name, BindingFlags.Instance | BindingFlags.Public);
-			GameObject go = f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(e.Name);
+			string[] n = e.Name.Split(new char[] { '/' }, 2);		// "prefab/child": a named child of the prefab
+			FieldInfo f = typeof(GameController).GetField(n[0], BindingFlags.Instance | BindingFlags.Public);
+			GameObject go = f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(n[0]);
+			if (n.Length > 1) go = go.transform.Find(n[1]).gameObject;
 			go.layer = e.Layer;
 			SphereCollider c = go.AddComponent<SphereCollider>();
 			c.radius = e.Radius;
