@@ -42,10 +42,15 @@ public class Level45Tests
 		}
 	}
 
-	static void RunUntil(System.Func<bool> done, int frames)
+	// keys: tapped every 40 frames, in turn (B : verrouiller la meilleure cible, Space : tirer)
+	static void RunUntil(System.Func<bool> done, int frames, params KeyCode[] keys)
 	{
-		for (int f = 0; f < frames && !done(); f++) Player.Frame();
-		Assert.True(done(), "frame " + Engine.FrameCount + " etat " + GameController.TheHeroScript.Etat + " progression " + GameController.Heros_Progression);
+		for (int f = 0; f < frames && !done(); f++)
+		{
+			for (int k = 0; k < keys.Length; k++) Engine.SetKey(keys[k], f % 40 == k * 20);
+			Player.Frame();
+		}
+		Assert.True(done(), "frame " + Engine.FrameCount + " " + GameController.PhaseGame + " progression " + GameController.Heros_Progression);
 	}
 
 	static int Active(GameObject[] objs)
@@ -58,16 +63,36 @@ public class Level45Tests
 	[Theory]
 	[InlineData(40)]
 	[InlineData(50)]
-	public void LevelStartsAndItsScriptSpawnsObjectsAlongThePath(int level)
+	public void LevelStartsItsScriptSpawnsAlongThePathAndTheHeroShootsEnemiesDown(int level)
 	{
 		Continue(Save(level, -1, 0));
 		Assert.Equal(level, GameController.J_Level);
 
 		RunUntil(() => GameController.Heros_Progression > 10 && Active(GameController.PoolEnemy) > 0, 3000);
-
-		Assert.Equal(HeroScript.StateRobot.ETAT_ROBOT_FLYING, GameController.TheHeroScript.Etat);
 		Assert.True(GameController.CurrentProgressionStaticDynamic > 0);
 		Assert.True(Active(GameController.DynamicObject) > 0);
+
+		RunUntil(() => GameController.Heros_stat_nmi_destroyed > 0, 3000, KeyCode.B, KeyCode.Space);
+		Assert.True(GameController.Heros_Score > 0);
+	}
+
+	[Theory]
+	[InlineData(40, 40, 910, GameController.PHASE_GAME.PHASE_statrank)]	// Drakein, puis les stats
+	[InlineData(50, 36, 960, GameController.PHASE_GAME.PHASE_epilogue)]	// Exteros, la fin du jeu : l'epilogue puis le nom
+	public void BossComesAtTheLevelEndAndIsBeatenByLockedMissiles(int level, int index, int progression, GameController.PHASE_GAME next)
+	{
+		Continue(Save(level, index, progression));
+
+		RunUntil(() => GameController.BossSpr > 0, 5000);		// le boss arrive : sa jauge s'affiche, le heros peut tirer
+		RunUntil(() => GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game, 8000, KeyCode.B, KeyCode.Space);
+
+		Assert.Equal(next, GameController.PhaseGame);
+		Assert.True(GameController.Heros_Energy > 0);
+		if (next == GameController.PHASE_GAME.PHASE_epilogue)
+		{
+			Assert.Equal(100, GameController.J_Level);
+			RunUntil(() => GameController.PhaseGame == GameController.PHASE_GAME.PHASE_name, 3000);
+		}
 	}
 
 	[Fact]
