@@ -218,20 +218,48 @@ static const double Level1Way[][4] = {
 	{ 45000.0,  400.0, 40000.0, 0.760 },
 	{ 53968.0,  400.0, 56656.0, 1.000 },
 };
-/* Level 2's ground zones 160-183 and 590-615 by its rolling barrels (about (6500, 1900) and (20300, 7500)), */
-/* boss Almas at (34806, 25621).                                                                             */
-static const double Level2Way[][4] = { { 0, H, 0, 0 }, { 1500, H, 2800, 0.06 }, { 6000, H, 1950, 0.16 }, { 6900, H, 1850, 0.183 },
-	{ 19500, H, 800, 0.45 }, { 20300, H, 7000, 0.59 }, { 20400, H, 8000, 0.615 }, { 23370, H, 14266, 0.77 }, { 28390, H, 19647, 0.9 },
-	{ 34806, H, 25621, 1 } };
-/* Level 3's ground zones 341-349 (then the buggy to 605), 654-680 and 789-806 by its rolling barrels (about  */
-/* (6500, 39000) and (12300, 43800)), boss at (-485, 55026).                                                  */
-static const double Level3Way[][4] = { { 0, H, 0, 0 }, { 0, H, 10000, 0.14 }, { -2000, H, 20000, 0.29 }, { -2300, H, 23500, 0.341 },
-	{ -3000, H, 33000, 0.5 }, { 6500, H, 39000, 0.654 }, { 7700, H, 40000, 0.68 }, { 12200, H, 43500, 0.789 }, { 12000, H, 44500, 0.806 },
-	{ 8000, H, 49000, 0.9 }, { -485, H, 55026, 1 } };
-/* Levels 4 and 5: about 4000 units per 5 % as in the level object tables.                                 */
-static const double Level45Way[][4] = { { 0, H, 0, 0 }, { 0, H, 80000, 1 } };
-static const double (*const PathWay[6])[4] = { Level0Way, Level1Way, Level2Way, Level3Way, Level45Way, Level45Way };
-static const int PathWayCount[6] = { 2, 9, 10, 11, 2, 2 };
+
+/* Level 2 (snow field) and level 3 (desert) likewise: their ground zones (GameScript.Level2/Level3's SetGroundZone, */
+/* near the rolling barrels of their object tables) and their boss (Almas at (34806, 24, 25621), level 3's at      */
+/* (-485, 142, 55026)).                                                                                            */
+static const double Level2Way[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{  1500.0,  400.0,  2800.0, 0.060 },
+	{  6000.0,  400.0,  1950.0, 0.160 },
+	{  6900.0,  400.0,  1850.0, 0.183 },
+	{ 19500.0,  400.0,   800.0, 0.450 },
+	{ 20300.0,  400.0,  7000.0, 0.590 },
+	{ 20400.0,  400.0,  8000.0, 0.615 },
+	{ 23370.0,  400.0, 14266.0, 0.770 },
+	{ 28390.0,  400.0, 19647.0, 0.900 },
+	{ 34806.0,  400.0, 25621.0, 1.000 },
+};
+
+static const double Level3Way[][4] = {
+	{     0.0,  400.0,     0.0, 0.000 },
+	{     0.0,  400.0, 10000.0, 0.140 },
+	{ -2000.0,  400.0, 20000.0, 0.290 },
+	{ -2300.0,  400.0, 23500.0, 0.341 },
+	{ -3000.0,  400.0, 33000.0, 0.500 },
+	{  6500.0,  400.0, 39000.0, 0.654 },
+	{  7700.0,  400.0, 40000.0, 0.680 },
+	{ 12200.0,  400.0, 43500.0, 0.789 },
+	{ 12000.0,  400.0, 44500.0, 0.806 },
+	{  8000.0,  400.0, 49000.0, 0.900 },
+	{  -485.0,  400.0, 55026.0, 1.000 },
+};
+/* Level 4: from the origin (LevelPathManager.UpdatePathData measures its first step from there), where its */
+/* object table's objects gather, 5 % (their 4000 units of sight) after they appear, through the two turret */
+/* platforms (GameScript.Level4's SetFakeY, zones 470-474 and 634-637) to Drakein at (-21353, 32449).       */
+static const double Level4Way[][4] = { { 0, H, 0, 0 }, { -46, H, 4550, 0.123 }, { 2650, H, 12196, 0.233 },
+	{ 4067, H, 18718, 0.325 }, { 4305, H, 25564, 0.418 }, { 3902, H, 29135, 0.472 }, { 3066, H, 33352, 0.526 },
+	{ 3315, H, 37214, 0.578 }, { 416, H, 40023, 0.635 }, { -6237, H, 42232, 0.730 }, { -12778, H, 39489, 0.828 },
+	{ -18013, H, 35684, 0.915 }, { -21353, H, 32449, 0.980 }, { -22300, H, 31400, 1 } };
+/* Level 5: straight along +z as its object table (about 4000 units per 5 %), then to Exteros at (10961, 70758). */
+static const double Level5Way[][4] = { { 0, H, 0, 0 }, { 0, H, 64000, 0.8 }, { 5000, H, 69500, 0.8975 },
+	{ 10961, H, 70758, 0.995 }, { 11400, H, 70850, 1 } };
+static const double (*const PathWay[6])[4] = { Level0Way, Level1Way, Level2Way, Level3Way, Level4Way, Level5Way };
+static const int PathWayCount[6] = { 2, 9, 10, 11, 14, 5 };
 
 static unsigned char *write_double(unsigned char *p, double d)
 {
@@ -271,14 +299,15 @@ static unsigned char *write_point(unsigned char *p, double x, double y, double z
 	return write_double(p, dist);
 }
 
-/* Returns the number of path points written (0 for an unknown level): PATH_POINTS points */
-/* evenly spaced along the waypoints, each facing along its segment.                       */
+/* Returns the number of path points written (0 for an unknown level): the waypoints themselves (a ground */
+/* zone's stretch is exact) and points evenly spread between them, at most PATH_POINTS, each facing along  */
+/* its segment.                                                                                            */
 int InitHeroEnergy(int level, unsigned char *ptr)
 {
 	unsigned char *p = ptr;
 	const double (*w)[4];
-	double len[16], total = 0, start = 0, dist, t;
-	int i, k = 0, n;
+	double len[16], total = 0, dist = 0, t;
+	int pieces[16], i, j, k, n, count = 1;
 
 	if (level < 0 || level > 5 || ptr == NULL)
 		return 0;
@@ -289,17 +318,23 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 		len[i - 1] = sqrt(pow(w[i][0] - w[i - 1][0], 2) + pow(w[i][1] - w[i - 1][1], 2) + pow(w[i][2] - w[i - 1][2], 2));
 		total += len[i - 1];
 	}
-
-	write_u32(p, PATH_POINTS);
-	p += 4;
-	for (i = 0; i < PATH_POINTS; i++)
+	for (k = 0; k < n - 1; k++)
 	{
-		dist = total * i / (PATH_POINTS - 1);
-		while (k < n - 2 && dist > start + len[k])
-			start += len[k++];
-		t = (dist - start) / len[k];
-		p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
-			w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist);
+		pieces[k] = 1 + (int)(len[k] / total * (PATH_POINTS - n));
+		count += pieces[k];
 	}
-	return PATH_POINTS;
+
+	write_u32(p, count);
+	p += 4;
+	for (k = 0; k < n - 1; k++)
+	{
+		for (j = 0; j < pieces[k] + (k == n - 2); j++)   /* the last segment also writes its end */
+		{
+			t = (double)j / pieces[k];
+			p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
+				w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist + t * len[k]);
+		}
+		dist += len[k];
+	}
+	return count;
 }
