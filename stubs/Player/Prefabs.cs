@@ -56,6 +56,13 @@ public static class Prefabs
 		new Entry("L3MechaPrefab", ENEMY_GROUND, 20f, 20f, false),
 		new Entry("L3WormPrefab", ENEMY_GROUND, 15f, 15f, false),
 		new Entry("L3Worm2Prefab", ENEMY_GROUND, 15f, 15f, false),
+		// et les points faibles d'Almas et du boss du desert
+		new Entry("Boss02Prefab/Head", ENEMY, 60f, 0f, false),
+		new Entry("Boss02Prefab/LElbow", ENEMY, 50f, 0f, false),
+		new Entry("Boss02Prefab/RElbow", ENEMY, 50f, 0f, false),
+		new Entry("Boss3Prefab/tete", ENEMY, 60f, 0f, false),
+		new Entry("Boss3Prefab/jambe3 G", ENEMY, 50f, 0f, false),
+		new Entry("Boss3Prefab/jambe3 D", ENEMY, 50f, 0f, false),
 		// niveaux 4 et 5 : leurs ennemis au sol, et les points faibles (enfants nommes) de Drakein et d'Exteros
 		new Entry("LavaTrollPrefab", ENEMY_GROUND, 25f, 25f, false),
 		new Entry("GargoylePrefab", ENEMY_GROUND, 20f, 20f, false),

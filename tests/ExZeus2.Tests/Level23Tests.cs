@@ -73,4 +73,49 @@ public class Level23Tests
 		Assert.Equal(34806f, plane.pathPlane.planeCenter.x, 0);
 		Assert.Equal(25621f, plane.pathPlane.planeCenter.z, 0);
 	}
+
+	[Theory]
+	[InlineData(20, 27, 840, 1)]		// Almas, puis le niveau 0D
+	[InlineData(30, 32, 910, 2)]		// le boss du desert, puis le niveau 0C
+	public void BossComesAtTheLevelEndIsBeatenAndTheShopLeadsToTheNextLevel(int level, int index, int progression, int next)
+	{
+		// reprise au dernier point de sauvegarde du niveau (GameScript.AutoSave)
+		string data = Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName());
+		Player.Output = TextWriter.Null;
+		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;
+		Player.Start(data, null);
+		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_logo) Player.Frame();
+		GameController.DataOption.LocalPlay = true;
+		GameController.DataOption.SkipSplashScreen = true;
+		GameController.Init_Debut_Game(false);
+		GameController.J_Level = level;
+		GameController.DataOption.AutoSaveIndex = index;
+		GameController.DataOption.AutoSaveProgression = progression;
+		GameController.DataOption.AutoSaveHerosTimeLeft = 1500000;
+		GameController.DataOption.AutoSaveTheHeroScriptCurrentMaxSpeedZ = 275.0f;
+		GameController.GameToSave(true);
+		List<string> script = new List<string>();
+		for (int f = 100; f < 1200; f += 20) script.Add(f + " touch 640 400");
+		for (int f = 1200; f < 20000; f += 50) { script.Add(f + " touch 1190 710"); script.Add((f + 25) + " touch 1190 52"); }	// stats, boutique
+		Player.Start(data, script);
+		int frame = 0;
+		while (((GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game) || !GameController.InitPhaseGameDone) && (frame++ < 2000)) Player.Frame();
+		Assert.Equal(level, GameController.J_Level);
+
+		// le boss arrive ; verrouiller (B) et tirer (espace) jusqu'a la fin du niveau
+		for (frame = 0; (frame < 20000) && (GameController.PhaseGame == GameController.PHASE_GAME.PHASE_game); frame++)
+		{
+			Engine.SetKey(KeyCode.B, frame % 40 == 0);
+			Engine.SetKey(KeyCode.Space, frame % 40 == 20);
+			Player.Frame();
+		}
+		Assert.Equal(GameController.PHASE_GAME.PHASE_statrank, GameController.PhaseGame);
+		Assert.Equal(-100, GameController.BossSpr);
+		Assert.True(GameController.Heros_Energy > 0);
+
+		for (frame = 0; (frame < 3000) && (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_show_level); frame++) Player.Frame();
+		Player.Stop();
+		Assert.Equal(GameController.PHASE_GAME.PHASE_show_level, GameController.PhaseGame);
+		Assert.Equal(next, GameController.J_Level);
+	}
 }
