@@ -59,6 +59,7 @@ public static class Player
 	public static void Start(string dataDir, IEnumerable<string> inputScript)
 	{
 		Engine.Reset();
+		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;	// a fresh process: the game's phase from its start, not a previous run's
 		if (string.IsNullOrEmpty(dataDir)) dataDir = Path.Combine(Directory.GetCurrentDirectory(), "data");
 		dataDir = Path.GetFullPath(dataDir);
 		Directory.CreateDirectory(dataDir);

@@ -16,7 +16,6 @@ public class Level23Tests
 		}
 		for (int f = 1500; f < 4000; f += 8) script.Add(f + " touch 1000 650");
 		Player.Output = TextWriter.Null;
-		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;		// celle d'un test precedent
 		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName()), script);
 		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_boot_net) Player.Frame();
 		GameController.Init_Debut_Game(false);
@@ -82,7 +81,6 @@ public class Level23Tests
 		// reprise au dernier point de sauvegarde du niveau (GameScript.AutoSave)
 		string data = Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName());
 		Player.Output = TextWriter.Null;
-		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;
 		Player.Start(data, null);
 		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_logo) Player.Frame();
 		GameController.DataOption.LocalPlay = true;
