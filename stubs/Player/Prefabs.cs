@@ -75,14 +75,29 @@ public static class Prefabs
 		new Entry("KnightPrefab/Bip01 L Hand", ENEMY, 50f, 0f, false),
 	};
 
+	// The ground enemies' script (EnemyGroundScript) as their prefab set it: their kind, the height their lock aims at (their body).
+	static readonly object[][] Scripts =
+	{
+		new object[] { "TrooperPrefab", "TheType", EnemyGroundScript.TagType.TROOPER, "TargetOffsetY", 15f },
+		new object[] { "Trooper2Prefab", "TheType", EnemyGroundScript.TagType.ALIEN, "TargetOffsetY", 15f },
+		new object[] { "DogPrefab", "TheType", EnemyGroundScript.TagType.DOG, "TargetOffsetY", 10f },
+		new object[] { "Mecha2Prefab", "TheType", EnemyGroundScript.TagType.MECHA2, "TargetOffsetY", 25f },
+	};
+
+	// The scene's prefab (GameController's field) or the Resources one of that name.
+	static GameObject Prefab(GameController gc, string name)
+	{
+		FieldInfo f = typeof(GameController).GetField(name, BindingFlags.Instance | BindingFlags.Public);
+		return f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(name);
+	}
+
 	// Sets the prefabs' data on the scene's placeholders (before the GameController wakes) and the layer matrix.
 	public static void Apply(GameController gc)
 	{
 		foreach (Entry e in Table)
 		{
 			string[] n = e.Name.Split(new char[] { '/' }, 2);		// "prefab/child": a named child of the prefab
-			FieldInfo f = typeof(GameController).GetField(n[0], BindingFlags.Instance | BindingFlags.Public);
-			GameObject go = f != null ? (GameObject)f.GetValue(gc) : (GameObject)Resources.Load(n[0]);
+			GameObject go = Prefab(gc, n[0]);
 			if (n.Length > 1) go = go.transform.Find(n[1]).gameObject;
 			go.layer = e.Layer;
 			SphereCollider c = go.AddComponent<SphereCollider>();
@@ -90,6 +105,11 @@ public static class Prefabs
 			c.center = new Vector3(0f, e.CentreY, 0f);
 			c.isTrigger = e.Trigger;
 			go.AddComponent<MeshRenderer>();		// its model, seen by the cameras (the lock and the enemies' fire need it seen)
+		}
+		foreach (object[] row in Scripts)
+		{
+			EnemyGroundScript script = Prefab(gc, (string)row[0]).AddComponent<EnemyGroundScript>();
+			for (int i = 1; i < row.Length; i += 2) script.GetType().GetField((string)row[i]).SetValue(script, row[i + 1]);
 		}
 		// the hero's side and the enemies' side never hit their own side
 		int[] heros = { (int)HEROS, (int)HEROS_OFF };
