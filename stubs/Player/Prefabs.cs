@@ -4,7 +4,7 @@ using UnityEngine;
 
 public static class Prefabs
 {
-	// One prefab a line: its name (GameController's field, or the Resources name), layer, collider radius and centre height, trigger.
+	// One prefab a line: its name (GameController's field, or the Resources name; "/child" for a named child), layer, collider radius and centre height, trigger.
 	struct Entry
 	{
 		public string Name; public int Layer; public float Radius; public float CentreY; public bool Trigger;
@@ -49,6 +49,30 @@ public static class Prefabs
 		new Entry("DogPrefab", ENEMY_GROUND, 12f, 10f, false),
 		new Entry("Mecha2Prefab", ENEMY_GROUND, 25f, 25f, false),
 		new Entry("ShieldEnemyGroundPrefab", ENEMY_GROUND, 20f, 0f, false),
+		// niveaux 2 et 3 : les volants du desert, les ennemis au sol (pieds au sol, le heros a 17 au-dessus)
+		new Entry("L3Ship1Prefab", ENEMY, 20f, 0f, false),
+		new Entry("L3BomberPrefab", ENEMY, 20f, 0f, false),
+		new Entry("MechaPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("L3MechaPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("L3WormPrefab", ENEMY_GROUND, 15f, 15f, false),
+		new Entry("L3Worm2Prefab", ENEMY_GROUND, 15f, 15f, false),
+		// et les points faibles d'Almas et du boss du desert
+		new Entry("Boss02Prefab/Head", ENEMY, 60f, 0f, false),
+		new Entry("Boss02Prefab/LElbow", ENEMY, 50f, 0f, false),
+		new Entry("Boss02Prefab/RElbow", ENEMY, 50f, 0f, false),
+		new Entry("Boss3Prefab/tete", ENEMY, 60f, 0f, false),
+		new Entry("Boss3Prefab/jambe3 G", ENEMY, 50f, 0f, false),
+		new Entry("Boss3Prefab/jambe3 D", ENEMY, 50f, 0f, false),
+		// niveaux 4 et 5 : leurs ennemis au sol, et les points faibles (enfants nommes) de Drakein et d'Exteros
+		new Entry("LavaTrollPrefab", ENEMY_GROUND, 25f, 25f, false),
+		new Entry("GargoylePrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("EnemyBallPrefab", ENEMY_GROUND, 20f, 20f, false),
+		new Entry("DragonPrefab/Bip01 HeadNub", ENEMY, 80f, 0f, false),
+		new Entry("DragonPrefab/Bip01 R Hand", ENEMY, 60f, 0f, false),
+		new Entry("DragonPrefab/Bip01 L Hand", ENEMY, 60f, 0f, false),
+		new Entry("KnightPrefab/Bip01 Head", ENEMY, 50f, 0f, false),
+		new Entry("KnightPrefab/Bip01 Spine1", ENEMY, 80f, 0f, false),
+		new Entry("KnightPrefab/Bip01 L Hand", ENEMY, 50f, 0f, false),
 	};
 
 	// The ground enemies' script (EnemyGroundScript) as their prefab set it: their kind, the height their lock aims at (their body).
@@ -72,7 +96,9 @@ public static class Prefabs
 	{
 		foreach (Entry e in Table)
 		{
-			GameObject go = Prefab(gc, e.Name);
+			string[] n = e.Name.Split(new char[] { '/' }, 2);		// "prefab/child": a named child of the prefab
+			GameObject go = Prefab(gc, n[0]);
+			if (n.Length > 1) go = go.transform.Find(n[1]).gameObject;
 			go.layer = e.Layer;
 			SphereCollider c = go.AddComponent<SphereCollider>();
 			c.radius = e.Radius;

@@ -59,9 +59,8 @@ public static class Player
 	public static void Start(string dataDir, IEnumerable<string> inputScript)
 	{
 		Engine.Reset();
-		// a fresh process: no game scene yet (the game's statics would start so)
-		GameController.GCO = null;
-		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;
+		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;	// a fresh process: the game's phase from its start, not a previous run's
+		GameController.GCO = null;											// and no game scene yet
 		if (string.IsNullOrEmpty(dataDir)) dataDir = Path.Combine(Directory.GetCurrentDirectory(), "data");
 		dataDir = Path.GetFullPath(dataDir);
 		Directory.CreateDirectory(dataDir);

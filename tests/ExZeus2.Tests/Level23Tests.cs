@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class Level23Tests
+{
+	// une partie sauvee au debut du niveau (comme la boutique la sauve), reprise par "continuer" au titre
+	static void ContinueIntoLevel(int level)
+	{
+		List<string> script = new List<string>();
+		for (int f = 350; f < 1500; f += 20)
+		{
+			script.Add(f + " touch 940 600");
+			script.Add((f + 10) + " touch 640 400");
+		}
+		for (int f = 1500; f < 4000; f += 8) script.Add(f + " touch 1000 650");
+		Player.Output = TextWriter.Null;
+		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName()), script);
+		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_boot_net) Player.Frame();
+		GameController.Init_Debut_Game(false);
+		GameController.J_Level = level;
+		GameController.GameToSave(true);
+
+		for (int f = 0; f < 3000 && GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game; f++) Player.Frame();
+		Assert.Equal(GameController.PHASE_GAME.PHASE_game, GameController.PhaseGame);
+		Assert.Equal(level, GameController.J_Level);
+		Player.Frame();		// init_game
+	}
+
+	[Theory]
+	[InlineData(20)]
+	[InlineData(30)]
+	public void LevelStartsAndItsScriptSpawnsAlongThePath(int level)
+	{
+		ContinueIntoLevel(level);
+		TaggedObjectInfo[] table = level == 20 ? level2StaticAndDynamicObjectInfo.taggedObjectInfo : level3StaticAndDynamicObjectInfo.taggedObjectInfo;
+		Assert.Same(table, GameController.CurrentStaticAndDynamic);
+
+		// chaque objet de la table a son modele (pas d'objet inconnu)
+		Assert.Equal(table.Length - 1, GameController.TotalStaticDynamic);
+		for (int i = 0; i < GameController.TotalStaticDynamic; i++)
+			Assert.True(GameController.StaticAndDynamicReferenceIndex[i] >= 0, "objet " + i + " de type " + table[i].itemId);
+
+		for (int f = 0; f < 1800; f++) Player.Frame();
+		Player.Stop();
+		Assert.Equal(GameController.PHASE_GAME.PHASE_game, GameController.PhaseGame);
+		Assert.True(GameController.Heros_Progression > 50);
+
+		// le decor s'eveille au fil du chemin et la premiere vague arrive
+		int woken = 0;
+		for (int i = 0; i < GameController.CurrentProgressionStaticDynamic; i++)
+			if (GameController.DynamicObject[GameController.StaticAndDynamicReferenceIndex[i]].active) woken++;
+		Assert.True(woken > 0);
+		Assert.True(GameScript.index >= 2);
+		Assert.True(GameController.Heros_stat_nmi_total >= 3);
+	}
+
+	[Fact]
+	public void SnowFieldPathLeadsThroughItsGroundZonesToAlmas()
+	{
+		byte[] buf = new byte[16384];
+		NativeCalls.InitHeroEnergyFcn(2, ref buf);
+		LevelPathManager path = new LevelPathManager(buf, 1f);
+		MovementPathData plane = new MovementPathData();
+
+		// la premiere zone au sol (160-183) passe par ses bidons, le boss (GameScript.Level2) est au bout
+		path.CalculatePathPlaneAtPathPercentage(ref plane, 0.17f, 0);
+		Vector3 barrels = new Vector3(6551f, 400f, 1948f);
+		Assert.True((plane.pathPlane.planeCenter - barrels).magnitude < 600f);
+		path.CalculatePathPlaneAtPathPercentage(ref plane, 1f, 0);
+		Assert.Equal(34806f, plane.pathPlane.planeCenter.x, 0);
+		Assert.Equal(25621f, plane.pathPlane.planeCenter.z, 0);
+	}
+
+	[Theory]
+	[InlineData(20, 27, 840, 1)]		// Almas, puis le niveau 0D
+	[InlineData(30, 32, 910, 2)]		// le boss du desert, puis le niveau 0C
+	public void BossComesAtTheLevelEndIsBeatenAndTheShopLeadsToTheNextLevel(int level, int index, int progression, int next)
+	{
+		// reprise au dernier point de sauvegarde du niveau (GameScript.AutoSave)
+		string data = Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName());
+		Player.Output = TextWriter.Null;
+		Player.Start(data, null);
+		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_logo) Player.Frame();
+		GameController.DataOption.LocalPlay = true;
+		GameController.DataOption.SkipSplashScreen = true;
+		GameController.Init_Debut_Game(false);
+		GameController.J_Level = level;
+		GameController.DataOption.AutoSaveIndex = index;
+		GameController.DataOption.AutoSaveProgression = progression;
+		GameController.DataOption.AutoSaveHerosTimeLeft = 1500000;
+		GameController.DataOption.AutoSaveTheHeroScriptCurrentMaxSpeedZ = 275.0f;
+		GameController.GameToSave(true);
+		List<string> script = new List<string>();
+		for (int f = 100; f < 1200; f += 20) script.Add(f + " touch 640 400");
+		for (int f = 1200; f < 20000; f += 50) { script.Add(f + " touch 1190 710"); script.Add((f + 25) + " touch 1190 52"); }	// stats, boutique
+		Player.Start(data, script);
+		int frame = 0;
+		while (((GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game) || !GameController.InitPhaseGameDone) && (frame++ < 2000)) Player.Frame();
+		Assert.Equal(level, GameController.J_Level);
+
+		// le boss arrive ; verrouiller (B) et tirer (espace) jusqu'a la fin du niveau
+		for (frame = 0; (frame < 20000) && (GameController.PhaseGame == GameController.PHASE_GAME.PHASE_game); frame++)
+		{
+			Engine.SetKey(KeyCode.B, frame % 40 == 0);
+			Engine.SetKey(KeyCode.Space, frame % 40 == 20);
+			Player.Frame();
+		}
+		Assert.Equal(GameController.PHASE_GAME.PHASE_statrank, GameController.PhaseGame);
+		Assert.Equal(-100, GameController.BossSpr);
+		Assert.True(GameController.Heros_Energy > 0);
+
+		for (frame = 0; (frame < 3000) && (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_show_level); frame++) Player.Frame();
+		Player.Stop();
+		Assert.Equal(GameController.PHASE_GAME.PHASE_show_level, GameController.PhaseGame);
+		Assert.Equal(next, GameController.J_Level);
+	}
+}
