@@ -49,6 +49,8 @@ public static class Prefabs
 		new Entry("DogPrefab", ENEMY_GROUND, 12f, 10f, false),
 		new Entry("Mecha2Prefab", ENEMY_GROUND, 25f, 25f, false),
 		new Entry("ShieldEnemyGroundPrefab", ENEMY_GROUND, 20f, 0f, false),
+		// le point faible d'Orbis (boss du niveau 1), son oeil
+		new Entry("Boss01Prefab/oeil", ENEMY, 60f, 0f, false),
 		// niveaux 2 et 3 : les volants du desert, les ennemis au sol (pieds au sol, le heros a 17 au-dessus)
 		new Entry("L3Ship1Prefab", ENEMY, 20f, 0f, false),
 		new Entry("L3BomberPrefab", ENEMY, 20f, 0f, false),
