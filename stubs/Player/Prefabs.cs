@@ -106,11 +106,7 @@ public static class Prefabs
 			c.radius = e.Radius;
 			c.center = new Vector3(0f, e.CentreY, 0f);
 			c.isTrigger = e.Trigger;
-			// its model, as big as its collider, seen by the cameras (the lock and the enemies' fire need it seen)
-			Transform model = go.transform.Find("Model");
-			model.localPosition = c.center;
-			model.localScale = Vector3.one * (2f * e.Radius);
-			model.gameObject.AddComponent<MeshRenderer>();
+			go.AddComponent<MeshRenderer>();		// its model, seen by the cameras (the lock and the enemies' fire need it seen)
 		}
 		foreach (object[] row in Scripts)
 		{

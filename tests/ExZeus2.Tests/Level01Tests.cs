@@ -6,14 +6,24 @@ using Xunit;
 public class Level01Tests
 {
 	// le jeu demarre (scene du jeu chargee), puis la phase de jeu du niveau donne, comme apres la carte du niveau
-	static void StartLevel(int level)
+	static void StartLevel(int level, string[] input = null, int checkpoint = -1, int progression = 0)
 	{
 		Player.Output = TextWriter.Null;
-		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv01-" + Path.GetRandomFileName()), null);
+		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv01-" + Path.GetRandomFileName()), input);
 		while (GameController.GCO == null || GameController.PhaseGame == GameController.PHASE_GAME.PHASE_boot) Player.Frame();
 		GameController.DataOption.LocalPlay = true;
 		GameController.Init_Debut_Game(false);
 		GameController.J_Level = level;
+		if (checkpoint >= 0)
+		{
+			// une partie sauvee a ce point de reprise du niveau, reprise par "continuer" (Init_Debut_Game(true) a la sortie du titre)
+			GameController.GameToSave(false);
+			GameController.DataOption.AutoSaveIndex = checkpoint;
+			GameController.DataOption.AutoSaveProgression = progression;
+			GameController.DataOption.AutoSaveHerosTimeLeft = 5 * 60 * 1000;
+			GameController.DataOption.AutoSaveTheHeroScriptCurrentMaxSpeedZ = 275f;
+			GameController.Init_Debut_Game(true);
+		}
 		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_game;
 		GameController.InitPhaseGameDone = false;
 	}
@@ -64,6 +74,34 @@ public class Level01Tests
 		Assert.Equal(counted + 1, GameController.EnemyCounted);
 		Assert.True(GameController.Heros_Score > score);
 		Assert.False(bullet.active);
+	}
+
+	// le joueur tient la tablette droite, tire (espace) et verrouille (B) sans arret
+	static string[] FireAndLock(int frames)
+	{
+		var lines = new System.Collections.Generic.List<string> { "1 tilt 0 -0.7 -0.7" };
+		for (int f = 100; f < frames; f += 40)
+		{
+			lines.Add(f + " down Space"); lines.Add((f + 4) + " up Space");
+			lines.Add((f + 20) + " down B"); lines.Add((f + 24) + " up B");
+		}
+		return lines.ToArray();
+	}
+
+	[Fact]
+	public void OrbisComesAtTheEndOfLevel1AndIsBeatenThenTheStatsAndShop()
+	{
+		StartLevel(10, FireAndLock(9000), 42, 940);		// dernier point de reprise avant le boss
+		Assert.True(GameController.GameIsAContinueGame);
+		bool bossSeen = false;
+		for (int f = 0; f < 9000 && GameController.PhaseGame != GameController.PHASE_GAME.PHASE_shop; f++)
+		{
+			Player.Frame();
+			bossSeen |= FlyingEnemies().Any(e => e.name.StartsWith("Boss01Prefab"));
+		}
+		Assert.True(bossSeen);
+		Assert.Equal(GameController.PHASE_GAME.PHASE_shop, GameController.PhaseGame);
+		Assert.True(GameController.Heros_Score > 0);
 	}
 
 	[Fact]
