@@ -620,7 +620,8 @@ public partial class GameController : MonoBehaviour
 	static float			LastRealTime;
 	static bool				BackRebond;
 
-	// La planche de sprites du HUD (couche SpriteOverlay) n'est pas dans les sources : table vide
+	// La planche de sprites du HUD (couche SpriteOverlay) : la table de la texture interface (interfaceSpriteInfo),
+	// completee de sprites vides jusqu'aux numeros que le HUD emploie (l'art manque)
 	static SPRSpriteInfo[]	OverlaySpriteInfo = new SPRSpriteInfo[512];
 
 	// ordre des niveaux : 10, 0A, 20, 0B, 30, 0C, 40, 0D, 50, puis 100 (fin)
@@ -1185,6 +1186,7 @@ public partial class GameController : MonoBehaviour
 
 		SpriteOverlay = TheCamera2D.AddComponent<SpriteRenderer>();
 		SpriteOverlay.Initialize(SpriteRenderer.CameraType.CameraType2D, nbquads, rp, 2);
+		interfaceSpriteInfo.spriteInfo.CopyTo(OverlaySpriteInfo, 0);
 		SpriteOverlay.AddInfo(OverlaySpriteInfo, new Texture2D[] { new Texture2D(4, 4) });
 		SpriteOverlay.AddInfo();		// pour les boites
 		SpriteOverlayHexa = SpriteOverlay;
