@@ -119,5 +119,7 @@ public static class Prefabs
 		foreach (int[] side in new[] { heros, enemies })
 			foreach (int a in side)
 				foreach (int b in side) Engine.IgnoreLayerCollision(a, b);
+		// the hero's fire passes through the enemies' plain fire (only their missiles, ENEMY_AND_ENENY_OFFENSIF, can be shot down)
+		Engine.IgnoreLayerCollision((int)HEROS_OFF, (int)ENEMY_OFF);
 	}
 }
