@@ -202,6 +202,7 @@ int HighscoreTaskResult(unsigned char *ptr)
 #define PATH_RADIUS_X 600.0
 #define PATH_RADIUS_Y 400.0
 #define H             PATH_RADIUS_Y   /* one radiusY above the ground */
+#define ROOF_RADIUS_X 250.0       /* a stretch along a roof (level 1's zones) keeps within the roof's width */
 
 /* Level 0 (space) holds level0script's corridor segments (the last at z = 33970).                         */
 static const double Level0Way[][4] = { { 0, 0, 0, 0 }, { 0, 0, 36000, 1 } };
@@ -277,7 +278,7 @@ static unsigned char *write_double(unsigned char *p, double d)
 }
 
 /* One path point: centre, facing dir (yaw and pitch, as Quaternion.LookRotation), radii, percentage, distance. */
-static unsigned char *write_point(unsigned char *p, double x, double y, double z, double dx, double dy, double dz, double perc, double dist)
+static unsigned char *write_point(unsigned char *p, double x, double y, double z, double dx, double dy, double dz, double perc, double dist, double rx)
 {
 	double h = sqrt(dx * dx + dz * dz), yaw = atan2(dx, dz), pitch = -atan2(dy, h);
 	double cy = cos(yaw / 2), sy = sin(yaw / 2), cp = cos(pitch / 2), sp = sin(pitch / 2);
@@ -294,7 +295,7 @@ static unsigned char *write_point(unsigned char *p, double x, double y, double z
 	p = write_double(p, -qy);
 	p = write_double(p, -qz);
 	p = write_double(p, qw);
-	p = write_double(p, PATH_RADIUS_X);
+	p = write_double(p, rx);
 	p = write_double(p, PATH_RADIUS_Y);
 	p = write_double(p, perc);
 	return write_double(p, dist);
@@ -337,7 +338,8 @@ int InitHeroEnergy(int level, unsigned char *ptr)
 			else if (j == pieces[k])
 				t = 1.0;
 			p = write_point(p, w[k][0] + t * (w[k + 1][0] - w[k][0]), w[k][1] + t * (w[k + 1][1] - w[k][1]), w[k][2] + t * (w[k + 1][2] - w[k][2]),
-				w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist + t * len[k]);
+				w[k + 1][0] - w[k][0], w[k + 1][1] - w[k][1], w[k + 1][2] - w[k][2], w[k][3] + t * (w[k + 1][3] - w[k][3]), dist + t * len[k],
+				w[k][1] > H && w[k][1] == w[k + 1][1] ? ROOF_RADIUS_X : PATH_RADIUS_X);
 		}
 		dist += len[k];
 	}
