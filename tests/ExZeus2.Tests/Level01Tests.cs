@@ -140,4 +140,16 @@ public class Level01Tests
 		Assert.Equal(0, GameController.Heros_Energy);
 		Assert.Equal(GameController.PHASE_GAME.PHASE_name, GameController.PhaseGame);
 	}
+
+	[Fact]
+	public void TheHeroWalkingOnTheRoofOfGroundZone3StaysOnIt()
+	{
+		var input = FireAndLock(4000).ToList();
+		// pose sur le toit (657), il se tourne vers le bord du toit et marche droit devant
+		input.Add("1300 down RightArrow"); input.Add("1330 up RightArrow"); input.Add("1340 down UpArrow");
+		StartLevel(10, input.ToArray(), 21, 604);
+		Run(4000);
+		Assert.True(GameController.MustBeOnGround);
+		Assert.True(GameController.TheHeros.transform.position.y > 1000f);		// le toit est a 1007, la rue a 0
+	}
 }
