@@ -189,7 +189,7 @@ public static class NetScript
     //** CONVERSION OF JAVA LEVEL **
     //******************************
 
-    static int lineartojlevel(int lin)
+    public static int lineartojlevel(int lin)
     {
         // 10 0 20 1 30 2 40 3 50 100
 

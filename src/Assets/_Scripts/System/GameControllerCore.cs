@@ -624,9 +624,6 @@ public partial class GameController : MonoBehaviour
 	// completee de sprites vides jusqu'aux numeros que le HUD emploie (l'art manque)
 	static SPRSpriteInfo[]	OverlaySpriteInfo = new SPRSpriteInfo[512];
 
-	// ordre des niveaux : 10, 0A, 20, 0B, 30, 0C, 40, 0D, 50, puis 100 (fin)
-	static int[]			OrdreNiveaux = new int[] { 10, 0, 20, 1, 30, 2, 40, 3, 50, 100 };
-
 	/*****************************************************************************/
 	// Boot
 	/*****************************************************************************/
@@ -1064,11 +1061,10 @@ public partial class GameController : MonoBehaviour
 		return PHASE_GAME.PHASE_title;
 	}
 
+	// l'ordre des niveaux : 10 0 20 1 30 2 40 3 50 100 (NetScript)
 	static int NextLevel(int level)
 	{
-		for (int i = 0; i < OrdreNiveaux.Length - 1; i++)
-			if (OrdreNiveaux[i] == level) return OrdreNiveaux[i + 1];
-		return 100;
+		return NetScript.lineartojlevel(NetScript.jleveltolinear(level) + 1);
 	}
 
 	/*****************************************************************************/
