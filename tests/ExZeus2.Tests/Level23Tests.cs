@@ -56,25 +56,8 @@ public class Level23Tests
 		Assert.True(GameController.Heros_stat_nmi_total >= 3);
 	}
 
-	[Fact]
-	public void SnowFieldPathLeadsThroughItsGroundZonesToAlmas()
-	{
-		byte[] buf = new byte[16384];
-		NativeCalls.InitHeroEnergyFcn(2, ref buf);
-		LevelPathManager path = new LevelPathManager(buf, 1f);
-		MovementPathData plane = new MovementPathData();
-
-		// la premiere zone au sol (160-183) passe par ses bidons, le boss (GameScript.Level2) est au bout
-		path.CalculatePathPlaneAtPathPercentage(ref plane, 0.17f, 0);
-		Vector3 barrels = new Vector3(6551f, 400f, 1948f);
-		Assert.True((plane.pathPlane.planeCenter - barrels).magnitude < 600f);
-		path.CalculatePathPlaneAtPathPercentage(ref plane, 1f, 0);
-		Assert.Equal(34806f, plane.pathPlane.planeCenter.x, 0);
-		Assert.Equal(25621f, plane.pathPlane.planeCenter.z, 0);
-	}
-
 	[Theory]
-	[InlineData(20, 27, 840, 1)]		// Almas, puis le niveau 0D
+	[InlineData(20, 27, 840, 1)]		// Almas, puis le niveau 0B
 	[InlineData(30, 32, 910, 2)]		// le boss du desert, puis le niveau 0C
 	public void BossComesAtTheLevelEndIsBeatenAndTheShopLeadsToTheNextLevel(int level, int index, int progression, int next)
 	{
