@@ -1,31 +1,16 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 public class Level23Tests
 {
-	// une partie sauvee au debut du niveau (comme la boutique la sauve), reprise par "continuer" au titre
+	// une partie sauvee au debut du niveau (comme la boutique la sauve), reprise par "continuer" au titre, en tirant
 	static void ContinueIntoLevel(int level)
 	{
 		List<string> script = new List<string>();
-		for (int f = 350; f < 1500; f += 20)
-		{
-			script.Add(f + " touch 940 600");
-			script.Add((f + 10) + " touch 640 400");
-		}
 		for (int f = 1500; f < 4000; f += 8) script.Add(f + " touch 1000 650");
-		Player.Output = TextWriter.Null;
-		Player.Start(Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName()), script);
-		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_boot_net) Player.Frame();
-		GameController.Init_Debut_Game(false);
-		GameController.J_Level = level;
-		GameController.GameToSave(true);
-
-		for (int f = 0; f < 3000 && GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game; f++) Player.Frame();
-		Assert.Equal(GameController.PHASE_GAME.PHASE_game, GameController.PhaseGame);
+		Reprise.Continue(Reprise.Save(level, -1, 0), script.ToArray());
 		Assert.Equal(level, GameController.J_Level);
-		Player.Frame();		// init_game
 	}
 
 	[Theory]
@@ -62,39 +47,18 @@ public class Level23Tests
 	public void BossComesAtTheLevelEndIsBeatenAndTheShopLeadsToTheNextLevel(int level, int index, int progression, int next)
 	{
 		// reprise au dernier point de sauvegarde du niveau (GameScript.AutoSave)
-		string data = Path.Combine(Path.GetTempPath(), "exzeus2-lv23-" + Path.GetRandomFileName());
-		Player.Output = TextWriter.Null;
-		Player.Start(data, null);
-		while (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_logo) Player.Frame();
-		GameController.DataOption.LocalPlay = true;
-		GameController.DataOption.SkipSplashScreen = true;
-		GameController.Init_Debut_Game(false);
-		GameController.J_Level = level;
-		GameController.DataOption.AutoSaveIndex = index;
-		GameController.DataOption.AutoSaveProgression = progression;
-		GameController.DataOption.AutoSaveHerosTimeLeft = 1500000;
-		GameController.DataOption.AutoSaveTheHeroScriptCurrentMaxSpeedZ = 275.0f;
-		GameController.GameToSave(true);
 		List<string> script = new List<string>();
-		for (int f = 100; f < 1200; f += 20) script.Add(f + " touch 640 400");
 		for (int f = 1200; f < 20000; f += 50) { script.Add(f + " touch 1190 710"); script.Add((f + 25) + " touch 1190 52"); }	// stats, boutique
-		Player.Start(data, script);
-		int frame = 0;
-		while (((GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game) || !GameController.InitPhaseGameDone) && (frame++ < 2000)) Player.Frame();
+		Reprise.Continue(Reprise.Save(level, index, progression), script.ToArray());
 		Assert.Equal(level, GameController.J_Level);
 
 		// le boss arrive ; verrouiller (B) et tirer (espace) jusqu'a la fin du niveau
-		for (frame = 0; (frame < 20000) && (GameController.PhaseGame == GameController.PHASE_GAME.PHASE_game); frame++)
-		{
-			Engine.SetKey(KeyCode.B, frame % 40 == 0);
-			Engine.SetKey(KeyCode.Space, frame % 40 == 20);
-			Player.Frame();
-		}
+		Reprise.RunUntil(() => GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game, 20000, KeyCode.B, KeyCode.Space);
 		Assert.Equal(GameController.PHASE_GAME.PHASE_statrank, GameController.PhaseGame);
 		Assert.Equal(-100, GameController.BossSpr);
 		Assert.True(GameController.Heros_Energy > 0);
 
-		for (frame = 0; (frame < 3000) && (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_show_level); frame++) Player.Frame();
+		for (int frame = 0; (frame < 3000) && (GameController.PhaseGame != GameController.PHASE_GAME.PHASE_show_level); frame++) Player.Frame();
 		Player.Stop();
 		Assert.Equal(GameController.PHASE_GAME.PHASE_show_level, GameController.PhaseGame);
 		Assert.Equal(next, GameController.J_Level);
