@@ -340,12 +340,12 @@ public partial class GameController : MonoBehaviour
 	/*****************************************************************************/
 	// Enums
 	/*****************************************************************************/
-	public enum JoyButton : uint
+	public enum JoyButton : uint		// les bits de runjoy, tels que TheJoyScript les pose
 	{
-		JB_UP = 1,
-		JB_DOWN = 2,
-		JB_UPDOWN = 3,
-		JB_LBUTTON = 16
+		JB_UP = TheJoyScript.JOY_UP,
+		JB_DOWN = TheJoyScript.JOY_DOWN,
+		JB_UPDOWN = TheJoyScript.JOY_UP | TheJoyScript.JOY_DOWN,
+		JB_LBUTTON = TheJoyScript.JOY_A
 	}
 
 	public enum LanguageType : int
