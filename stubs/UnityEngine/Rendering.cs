@@ -244,7 +244,7 @@ namespace UnityEngine
 
 	public sealed class LineRenderer : Renderer
 	{
-		Vector3[] m_positions = new Vector3[0];
+		Vector3[] m_positions = new Vector3[2];		// Unity's line starts with two points
 		Color m_start = Color.white, m_end = Color.white;
 		public void SetVertexCount(int count) { Array.Resize(ref m_positions, Math.Max(0, count)); }
 		public void SetPosition(int index, Vector3 position) { m_positions[index] = position; }

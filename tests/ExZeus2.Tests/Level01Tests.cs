@@ -105,6 +105,23 @@ public class Level01Tests
 	}
 
 	[Fact]
+	public void TheLightningChosenInTheChooserStrikesTheEnemies()
+	{
+		// C ouvre le choix des super armes, deux fois a droite : l'eclair, espace le lance
+		string[] input = { "1 tilt 0 -0.7 -0.7", "600 down C", "604 up C", "800 down RightArrow", "804 up RightArrow",
+			"820 down RightArrow", "824 up RightArrow", "840 down Space", "844 up Space" };
+		StartLevel(0, input);
+		GameController.Heros_Super_Weapon[1] = 2;		// la sauvegarde en tient deux
+		Run(1000);
+		Assert.Equal(HeroScript.StateRobot.ETAT_ROBOT_SUPER_LIGHTNING, GameController.TheHeroScript.Etat);
+		Assert.Equal(1, GameController.Heros_Super_Weapon[1]);
+		int counted = GameController.EnemyCounted;
+		for (int f = 0; f < 1000 && GameController.TheHeroScript.Etat == HeroScript.StateRobot.ETAT_ROBOT_SUPER_LIGHTNING; f++) Player.Frame();
+		Assert.Equal(HeroScript.StateRobot.ETAT_ROBOT_FLYING, GameController.TheHeroScript.Etat);
+		Assert.True(GameController.EnemyCounted > counted);		// ses coups ont abattu des ennemis
+	}
+
+	[Fact]
 	public void APickUpTouchesTheHeroOnly()
 	{
 		StartLevel(0);
