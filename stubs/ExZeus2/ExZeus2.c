@@ -7,14 +7,56 @@
 #include <math.h>
 
 /* ------------------------------------------------------------------ */
-/* Data download (PongScript.Update): the game's data is installed,   */
-/* nothing is left to download, so -1 (the loader moves on to scene 1) */
+/* Data download (PongScript.Update): the store's copy is the file    */
+/* EXZEUS2_OBB names (the player's --obb); each call copies its next  */
+/* chunk into the data folder, under its name, and answers 0x40000000 */
+/* (Pong mode) | bytes copied x 10000 / size; once the data folder    */
+/* holds it all, or with no EXZEUS2_OBB, nothing is left to download, */
+/* so -1 (the loader moves on to scene 1)                             */
 /* ------------------------------------------------------------------ */
+
+#define OBB_CHUNK     1024        /* a call a frame: 300 KB in 5 s */
 
 int obbDownloadTask(int x)
 {
+	const char *obb = getenv("EXZEUS2_OBB");
+	const char *dir = getenv("EXZEUS2_DATA");
+	const char *name;
+	char path[4096];
+	unsigned char chunk[OBB_CHUNK];
+	FILE *src, *dst;
+	long size, done;
+	int state = -1;
+
 	(void)x;
-	return -1;
+	if (obb == NULL || obb[0] == 0)
+		return -1;
+	if (dir == NULL || dir[0] == 0)
+		dir = ".";
+	name = strrchr(obb, '/');
+	snprintf(path, sizeof(path), "%s/%s", dir, name != NULL ? name + 1 : obb);
+	src = fopen(obb, "rb");
+	if (src == NULL)
+		return -1;
+	dst = fopen(path, "ab");
+	if (dst == NULL)
+	{
+		fclose(src);
+		return -1;
+	}
+	fseek(src, 0, SEEK_END);
+	size = ftell(src);
+	fseek(dst, 0, SEEK_END);
+	done = ftell(dst);
+	if (done < size)
+	{
+		fseek(src, done, SEEK_SET);
+		done += (long)fwrite(chunk, 1, fread(chunk, 1, OBB_CHUNK, src), dst);
+		state = 0x40000000 | (int)((long long)done * 10000 / size);
+	}
+	fclose(src);
+	fclose(dst);
+	return state;
 }
 
 /* ------------------------------------------------------------------ */

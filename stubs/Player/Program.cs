@@ -18,26 +18,27 @@ public static class Player
 	static GameController.PHASE_GAME s_lastPhase;
 	static bool s_phaseShown;
 
-	// dotnet run --project stubs/Player -- [--frames N] [--input FILE] [--data DIR]
+	// dotnet run --project stubs/Player -- [--frames N] [--input FILE] [--data DIR] [--obb FILE]
 	public static int Main(string[] args)
 	{
 		int frames = DefaultFrames;
-		string input = null, data = null;
+		string input = null, data = null, obb = null;
 		for (int i = 0; i < args.Length; i++)
 		{
 			string a = args[i];
 			if (a == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i], CultureInfo.InvariantCulture);
 			else if (a == "--input" && i + 1 < args.Length) input = args[++i];
 			else if (a == "--data" && i + 1 < args.Length) data = args[++i];
+			else if (a == "--obb" && i + 1 < args.Length) obb = args[++i];
 			else
 			{
-				Console.Error.WriteLine("usage: Player [--frames N] [--input FILE] [--data DIR]");
+				Console.Error.WriteLine("usage: Player [--frames N] [--input FILE] [--data DIR] [--obb FILE]");
 				return 2;
 			}
 		}
 		try
 		{
-			Start(data, input != null ? File.ReadAllLines(input) : null);
+			Start(data, input != null ? File.ReadAllLines(input) : null, obb);
 			for (int f = 0; f < frames; f++)
 				if (!Frame()) break;
 			Stop();
@@ -56,7 +57,8 @@ public static class Player
 	static extern int setenv(string name, string value, int overwrite);
 
 	// A fresh player: data folder (created; also EXZEUS2_DATA for the native plug-in), input script, scene 0 loaded.
-	public static void Start(string dataDir, IEnumerable<string> inputScript)
+	// obbFile: the store's copy of the expansion data that the plug-in downloads (EXZEUS2_OBB; none: nothing to download).
+	public static void Start(string dataDir, IEnumerable<string> inputScript, string obbFile = null)
 	{
 		Engine.Reset();
 		GameController.PhaseGame = GameController.PHASE_GAME.PHASE_boot;	// a fresh process: the game's phase from its start, not a previous run's
@@ -67,6 +69,8 @@ public static class Player
 		Engine.DataPath = dataDir;
 		Environment.SetEnvironmentVariable("EXZEUS2_DATA", dataDir);
 		if (!OperatingSystem.IsWindows()) setenv("EXZEUS2_DATA", dataDir, 1);	// .NET keeps its own copy: the plug-in's getenv reads the C one
+		Environment.SetEnvironmentVariable("EXZEUS2_OBB", obbFile);
+		if (!OperatingSystem.IsWindows()) setenv("EXZEUS2_OBB", obbFile ?? "", 1);	// empty: a previous run's file is not downloaded again
 		Engine.SceneLoader = BuildScene;
 		s_events = ParseInput(inputScript);
 		s_tapsEnding.Clear();

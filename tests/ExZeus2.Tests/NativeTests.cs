@@ -84,4 +84,26 @@ public class NativeTests
 		Assert.Equal(0.5f, plane.pathPlane.percentage, 3);
 		Assert.Equal(path.GetTotalPathLength() * 0.5f, plane.pathPlane.distanceOnPath, 0);
 	}
+
+	[Fact]
+	public void TheLoaderPlaysPongWhileTheDataDownloadsThenLoadsTheGame()
+	{
+		// la copie du magasin (20 Ko) se telecharge un morceau par image ; le joueur tape en bas de l'ecran (y = 700) pendant ce temps
+		string data = Path.Combine(Path.GetTempPath(), "exzeus2-obb-" + Path.GetRandomFileName());
+		string obb = data + ".obb";
+		byte[] bytes = new byte[20000];
+		new System.Random(9).NextBytes(bytes);
+		File.WriteAllBytes(obb, bytes);
+		Player.Output = TextWriter.Null;
+		Player.Start(data, new[] { "5 touch 100 700" }, obb);
+		PongScript pong = UnityEngine.GameObject.Find("Loader").GetComponent<PongScript>();
+		for (int f = 0; f < 10; f++) Player.Frame();
+		object pongVariables = typeof(PongScript).GetField("pongVariables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pong);
+		Assert.Equal(700f, ((UnityEngine.Vector3[])pongVariables.GetType().GetField("paddlePosition").GetValue(pongVariables))[0].y, 0);
+		Assert.Equal(GameController.PHASE_GAME.PHASE_boot, GameController.PhaseGame);	// toujours la scene 0
+
+		for (int f = 0; f < 600 && GameController.PhaseGame == GameController.PHASE_GAME.PHASE_boot; f++) Player.Frame();
+		Assert.Equal(GameController.PHASE_GAME.PHASE_logo, GameController.PhaseGame);
+		Assert.Equal(bytes, File.ReadAllBytes(Path.Combine(data, Path.GetFileName(obb))));
+	}
 }
