@@ -573,6 +573,8 @@ public static class CalibrationScript
 		tex1 = null;
 		tex0 = null;
 		GameController.StopAllSFX();
+		GameController.DataOption.Calibration = TheJoyScript.CalibrationMatrix;		// la pose calibree est gardee, comme la page des options la garde
+		OptionScript.save_operator_options();
 		GameController.FreeAsync = Resources.UnloadUnusedAssets();
 	}
 }
