@@ -25,7 +25,8 @@ public class Level45Tests
 	[InlineData(50, 36, 960, GameController.PHASE_GAME.PHASE_epilogue)]	// Exteros, la fin du jeu : l'epilogue puis le nom
 	public void BossComesAtTheLevelEndAndIsBeatenByLockedMissiles(int level, int index, int progression, GameController.PHASE_GAME next)
 	{
-		Reprise.Continue(Reprise.Save(level, index, progression));
+		string data = Reprise.Save(level, index, progression);
+		Reprise.Continue(data);
 
 		Reprise.RunUntil(() => GameController.BossSpr > 0, 5000);		// le boss arrive : sa jauge s'affiche, le heros peut tirer
 		Reprise.RunUntil(() => GameController.PhaseGame != GameController.PHASE_GAME.PHASE_game, 8000, KeyCode.B, KeyCode.Space);
@@ -36,6 +37,11 @@ public class Level45Tests
 		{
 			Assert.Equal(100, GameController.J_Level);
 			Reprise.RunUntil(() => GameController.PhaseGame == GameController.PHASE_GAME.PHASE_name, 3000);
+			// le jeu gagne est sauve fini : a la relance, "continuer" commence une partie au niveau 1
+			Player.Stop();
+			Reprise.Continue(data);
+			Assert.Equal(10, GameController.J_Level);
+			Assert.Equal(0, GameController.Heros_Progression);
 		}
 	}
 

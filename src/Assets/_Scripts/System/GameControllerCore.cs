@@ -1033,6 +1033,8 @@ public partial class GameController : MonoBehaviour
 				if (J_Level == 50)
 				{
 					J_Level = NextLevel(J_Level);						// 100 : le jeu est fini
+					DataOption.AutoSaveIndex = -1;							// sauve fini, sans point de reprise
+					GameToSave(true);
 					return PHASE_GAME.PHASE_epilogue;
 				}
 				return PHASE_GAME.PHASE_statrank;
