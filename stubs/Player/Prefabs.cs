@@ -31,6 +31,8 @@ public static class Prefabs
 		new Entry("BulletRedPrefab", ENEMY_OFF, 4f, 0f, true),
 		new Entry("MissileEnemyPrefab", ENEMY_BOTH, 6f, 0f, true),
 		new Entry("Boss1MissilePrefab", ENEMY_BOTH, 10f, 0f, true),
+		// les bidons des zones au sol (BidonScript, pose a 7.69 au-dessus du sol) : un objet du niveau, que touchent le heros, ses tirs et les ennemis
+		new Entry("BidonPrefab", GameController.LAYER.LEVEL_OBJ, 8f, 0f, true),
 		// les ennemis volants (EnemyScript active leurs colliders en trigger) et leur bouclier
 		new Entry("SharkPrefab", ENEMY, 20f, 0f, false),
 		new Entry("MantaPrefab", ENEMY, 20f, 0f, false),

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -39,6 +40,56 @@ public class Level23Tests
 		Assert.True(woken > 0);
 		Assert.True(GameScript.index >= 2);
 		Assert.True(GameController.Heros_stat_nmi_total >= 3);
+	}
+
+	// les fleches vers la cible : tourner, puis marcher ; vrai quand le heros lui fait face a moins de reach
+	static bool Steer(Vector3 target, float reach)
+	{
+		Vector3 f = GameController.TheHeros.transform.rotation * Vector3.forward, d = target - GameController.TheHeros.transform.position;
+		f.y = d.y = 0;
+		bool facing = Vector3.Dot(f.normalized, d.normalized) > 0.99f;
+		Engine.SetKey(KeyCode.RightArrow, !facing && f.z * d.x - f.x * d.z > 0);
+		Engine.SetKey(KeyCode.LeftArrow, !facing && f.z * d.x - f.x * d.z <= 0);
+		Engine.SetKey(KeyCode.UpArrow, facing && d.magnitude > reach);
+		return facing && d.magnitude <= reach;
+	}
+
+	static GameObject Closest(IEnumerable<GameObject> objs)
+	{
+		Vector3 p = GameController.TheHeros.transform.position;
+		return objs.Where(g => g != null && g.active && Mathf.Abs(g.transform.position.y - p.y) < 50f).OrderBy(g => (g.transform.position - p).magnitude).FirstOrDefault();
+	}
+
+	[Theory]
+	[InlineData(20, 15, 590)]		// niveau 2, deuxieme zone au sol
+	[InlineData(10, 11, 339)]		// niveau 1, deuxieme zone au sol (la rue)
+	public void OnTheGroundTheHeroPicksUpABarrelCarriesItAndThrowsItOnAnEnemy(int level, int index, int progression)
+	{
+		Reprise.Continue(Reprise.Save(level, index, progression), "1 tilt 0 -0.7 -0.7");
+		HeroScript hero = GameController.TheHeroScript;
+		GameObject barrel = null;
+		bool picked = false;
+		int space = 0;
+		// au sol : aller au bidon le plus proche, espace (le ramasser), puis vers l'ennemi au sol le plus proche, espace (le lancer)
+		for (int f = 0; f < 3000 && hero.Etat != HeroScript.StateRobot.ETAT_ROBOT_LANCE_BIDON; f++)
+		{
+			picked |= hero.Etat == HeroScript.StateRobot.ETAT_ROBOT_RAMASSE_BIDON;
+			if (barrel == null && GameController.MustBeOnGround && hero.OnGround)
+				barrel = Closest(GameController.DynamicObject.Where(g => g != null && g.name.StartsWith("BidonPrefab") && g.GetComponent<BidonScript>().LockIndex >= 0));
+			GameObject target = picked ? Closest(GameController.PoolEnemy) : barrel;
+			if (space > 0) space--;
+			else if (target != null && Steer(target.transform.position, picked ? 300f : 35f)) space = 10;
+			Engine.SetKey(KeyCode.Space, space > 5);
+			Player.Frame();
+		}
+		Assert.True(picked, "pas ramasse : " + hero.Etat);
+		Assert.Equal(HeroScript.StateRobot.ETAT_ROBOT_LANCE_BIDON, hero.Etat);
+
+		// sans plus rien toucher : il explose sur l'ennemi (le bidon +50, l'ennemi touche +50) et retourne au pool
+		foreach (KeyCode k in new[] { KeyCode.Space, KeyCode.UpArrow, KeyCode.LeftArrow, KeyCode.RightArrow }) Engine.SetKey(k, false);
+		int score = GameController.Heros_Score;
+		Reprise.RunUntil(() => GameController.Heros_Score >= score + 100 && !barrel.active, 300);
+		Player.Stop();
 	}
 
 	[Theory]
