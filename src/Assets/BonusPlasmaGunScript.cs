@@ -74,9 +74,8 @@ public class BonusPlasmaGunScript : MonoBehaviour
 		}
 		transform.position = Pos;
 
-		// laisse derriere la camera : retour au pool
-		Vector3 tlp = GameController.TheCamera.camera.transform.worldToLocalMatrix.MultiplyPoint(Pos);
-		if (tlp.z < 0.0f)
+		// zone au sol quittee : retour au pool
+		if (GameController.MustBeOnGround == false)
 		{
 			gameObject.SetActiveRecursively(false);
 		}

@@ -60,9 +60,9 @@ public class BonusScript : MonoBehaviour
 			}
 		}
 
-		// laisse derriere la camera : retour au pool
+		// laisse derriere la camera en vol (au sol, jusqu'a la fin de la zone) : retour au pool
 		Vector3 tlp = GameController.TheCamera.camera.transform.worldToLocalMatrix.MultiplyPoint(pos);
-		if (tlp.z < 0.0f)
+		if ((tlp.z < 0.0f) && (GameController.MustBeOnGround == false))
 		{
 			gameObject.SetActiveRecursively(false);
 		}

@@ -27,6 +27,8 @@ public static class Prefabs
 		// ses tirs
 		new Entry("BulletWeapon0Prefab", HEROS_OFF, 6f, 0f, true),
 		new Entry("MissilePrefab", HEROS_OFF, 6f, 0f, true),
+		// le canon plasma a ramasser (BonusPlasmaGunScript), pose sur le sol (layer Default)
+		new Entry("BonusPlasmaGunPrefab", (GameController.LAYER)0, 10f, 10f, true),
 		// les tirs ennemis (les missiles se detruisent aussi au tir)
 		new Entry("BulletRedPrefab", ENEMY_OFF, 4f, 0f, true),
 		new Entry("MissileEnemyPrefab", ENEMY_BOTH, 6f, 0f, true),
@@ -113,6 +115,8 @@ public static class Prefabs
 			EnemyGroundScript script = Prefab(gc, (string)row[0]).AddComponent<EnemyGroundScript>();
 			for (int i = 1; i < row.Length; i += 2) script.GetType().GetField((string)row[i]).SetValue(script, row[i + 1]);
 		}
+		// the hero's plasma gun ray: 20 points (PlasmaGunScript sets them without setting their count)
+		Prefab(gc, "PlasmaGunPrefab").GetComponent<LineRenderer>().SetVertexCount(20);
 		// the hero's side and the enemies' side never hit their own side
 		int[] heros = { (int)HEROS, (int)HEROS_OFF };
 		int[] enemies = { (int)ENEMY, (int)ENEMY_OFF, (int)ENEMY_BOTH, (int)ENEMY_GROUND };

@@ -152,4 +152,32 @@ public class Level01Tests
 		Assert.True(GameController.MustBeOnGround);
 		Assert.True(GameController.TheHeros.transform.position.y > 1000f);		// le toit est a 1007, la rue a 0
 	}
+
+	[Fact]
+	public void TheHeroWalksOntoThePlasmaGunTakesItAndFiresItUntilItIsSpent()
+	{
+		// pose a 339, le canon plasma tombe pres de lui (340) : il marche vers lui, tourne s'il ne lui fait pas face, puis tire tant qu'il l'a
+		Reprise.Continue(Reprise.Save(10, 11, 339), "1 tilt 0 -0.7 -0.7");
+		GameObject gun = GameController.DynamicObject[GameController.IndexBonusPlasmaGun];
+		HeroScript hero = GameController.TheHeroScript;
+		bool taken = false, fired = false;
+		for (int f = 0; f < 4000 && !(taken && hero.PlasmaGunEnergy == 0); f++)
+		{
+			Vector3 l = GameController.TheHeros.transform.worldToLocalMatrix.MultiplyPoint(gun.transform.position);
+			double a = System.Math.Atan2(l.x, l.z);
+			Engine.SetKey(KeyCode.UpArrow, gun.active);
+			Engine.SetKey(KeyCode.RightArrow, gun.active && a > 0.25);
+			Engine.SetKey(KeyCode.LeftArrow, gun.active && a < -0.25);
+			Engine.SetKey(KeyCode.Space, hero.PlasmaGunEnergy > 0);
+			Player.Frame();
+			taken |= hero.PlasmaGunEnergy == 100f;
+			fired |= hero.PlasmaGunInUse() > 0;
+		}
+		Assert.True(taken);
+		Assert.True(fired);
+		// son energie epuisee, il le lache et reprend son arme
+		Assert.Equal(0f, hero.PlasmaGunEnergy);
+		Assert.False(hero.PlasmaGun.active);
+		Assert.True(hero.Weapon.active);
+	}
 }
