@@ -81,20 +81,23 @@ public class GameControllerTests
 	}
 
 	[Fact]
-	public void RunjoyReportsAHeldButtonOnce()
+	public void DownHeldInTheShopMovesOneLineAndSpaceHeldBuysOneItem()
 	{
-		uint fire = (uint)GameController.JoyButton.JB_LBUTTON;
-		GameController.JoyRebond = 0xFFFFFFFF;		// comme a l'entree d'un ecran
-		TheJoyScript.JoyButton = fire;
-		Assert.Equal(0u, GameController.runjoy());	// tenu depuis avant : ignore
+		// une partie sauvee au dernier point de reprise avant Orbis, avec 100 pieces d'or ; espace quitte les stats
+		string data = Reprise.Save(10, 42, 940);
+		GameController.Heros_Gold = 100;
+		GameController.GameToSave(true);
+		Reprise.Continue(data);
+		Reprise.RunUntil(() => GameController.PhaseGame == GameController.PHASE_GAME.PHASE_shop, 9000, KeyCode.B, KeyCode.Space);
 
-		TheJoyScript.JoyButton = 0;
-		Assert.Equal(0u, GameController.runjoy());
-		TheJoyScript.JoyButton = fire;
-		Assert.Equal(fire, GameController.runjoy());
-		Assert.Equal(fire, GameController.Joy);
-		Assert.Equal(0u, GameController.runjoy());	// toujours tenu
-		TheJoyScript.JoyButton = fire | (uint)GameController.JoyButton.JB_UP;
-		Assert.Equal((uint)GameController.JoyButton.JB_UP, GameController.runjoy());
+		// bas tenu 10 frames : une ligne, les verrous (10 pieces) ; espace tenu 60 frames : un achat
+		for (int f = 0; f < 120; f++)
+		{
+			Engine.SetKey(KeyCode.DownArrow, f >= 20 && f < 30);
+			Engine.SetKey(KeyCode.Space, f >= 60);
+			Player.Frame();
+		}
+		Player.Stop();
+		Assert.Equal(90, GameController.Heros_Gold);
 	}
 }

@@ -2318,6 +2318,7 @@ public static class OptionScript
 				{
 					if (!GameController.WantExit)
 					{
+						GameController.JoyRebond |= 0x0010 | 0x0200;
 						int n = (int)currentOptionState;
 						n++;
 						GameController.PlayExtra2D(0, GameController.GCO.SOUND_flip, 2f, 1f);
@@ -2355,6 +2356,7 @@ public static class OptionScript
 				{
 					if (!GameController.WantExit)
 					{
+						GameController.JoyRebond |= 0x0020 | 0x0100;
 						if (currentOptionState == OptionState.Sound)
 						{
 							GameController.PlayExtra2D(0, GameController.GCO.SOUND_get_bonus2, 2f, 1f);

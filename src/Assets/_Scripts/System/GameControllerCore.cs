@@ -1206,13 +1206,12 @@ public partial class GameController : MonoBehaviour
 		return null;
 	}
 
-	// les boutons du joystick pour les menus : un bouton tenu n'est rendu qu'une fois
+	// les boutons du joystick pour les menus : les appuyes que l'appelant n'a pas marques (il marque ce qu'il prend dans JoyRebond)
 	public static uint runjoy()
 	{
 		uint boutons = TheJoyScript.JoyButton;
 		JoyRebond &= boutons;			// les boutons relaches sont liberes
 		Joy = boutons & ~JoyRebond;
-		JoyRebond |= Joy;
 		return Joy;
 	}
 
