@@ -84,6 +84,15 @@ public static class Prefabs
 		new object[] { "Trooper2Prefab", "TheType", EnemyGroundScript.TagType.ALIEN, "TargetOffsetY", 15f },
 		new object[] { "DogPrefab", "TheType", EnemyGroundScript.TagType.DOG, "TargetOffsetY", 10f },
 		new object[] { "Mecha2Prefab", "TheType", EnemyGroundScript.TagType.MECHA2, "TargetOffsetY", 25f },
+		new object[] { "RaptorPrefab", "TheType", EnemyGroundScript.TagType.ALIEN, "TargetOffsetY", 20f },
+		new object[] { "Raptor2Prefab", "TheType", EnemyGroundScript.TagType.ALIEN, "TargetOffsetY", 20f },
+		new object[] { "CrawlerPrefab", "TheType", EnemyGroundScript.TagType.QUADRIPOD, "TargetOffsetY", 10f },
+		new object[] { "MechaPrefab", "TheType", EnemyGroundScript.TagType.MECHA, "TargetOffsetY", 20f },
+		new object[] { "L3MechaPrefab", "TheType", EnemyGroundScript.TagType.L3MECHA, "TargetOffsetY", 20f },
+		new object[] { "L3WormPrefab", "TheType", EnemyGroundScript.TagType.L3WORM, "TargetOffsetY", 15f },
+		new object[] { "L3Worm2Prefab", "TheType", EnemyGroundScript.TagType.L3WORM, "TargetOffsetY", 15f },
+		new object[] { "LavaTrollPrefab", "TheType", EnemyGroundScript.TagType.LAVATROLL, "TargetOffsetY", 25f },
+		new object[] { "GargoylePrefab", "TheType", EnemyGroundScript.TagType.GARGOYLE, "TargetOffsetY", 20f },
 	};
 
 	// The scene's prefab (GameController's field) or the Resources one of that name.

@@ -41,6 +41,40 @@ public class Level23Tests
 		Assert.True(GameController.Heros_stat_nmi_total >= 3);
 	}
 
+	[Fact]
+	public void OnTheGroundOfLevel3TheHeroShootsTheWormsDownFromAfar()
+	{
+		// la zone au sol du point de reprise 6/342 : un L3Mecha, des soldats, puis les vers
+		Reprise.Continue(Reprise.Save(30, 6, 342));
+		HeroScript hero = GameController.TheHeroScript;
+		HeroScript.StateRobot[] melee = { HeroScript.StateRobot.ETAT_ROBOT_PUNCH, HeroScript.StateRobot.ETAT_ROBOT_PUNCH2, HeroScript.StateRobot.ETAT_ROBOT_KICK, HeroScript.StateRobot.ETAT_ROBOT_RUN_PUNCH };
+		bool[] alive = new bool[GameController.PoolEnemy.Length];
+		int wormsKilled = 0, calm = 0;
+		for (int f = 0; f < 6000 && wormsKilled == 0; f++)
+		{
+			// tirer (espace) sans frapper : pas d'appui tant qu'un ennemi est a portee de poing (40) ou l'a ete depuis 2 s
+			foreach (GameObject e in GameController.PoolEnemy)
+				if (e != null && e.active)
+				{
+					Vector3 d = e.transform.position - hero.transform.position;
+					if (new Vector2(d.x, d.z).magnitude < 45f) calm = 130;
+				}
+			Engine.SetKey(KeyCode.Space, calm-- <= 0 && f % 20 == 0);
+			Player.Frame();
+			Assert.DoesNotContain(hero.Etat, melee);
+			// au sol, un ver ne disparait que mort
+			for (int i = 0; i < alive.Length; i++)
+			{
+				GameObject e = GameController.PoolEnemy[i];
+				bool worm = GameController.PoolEnemyType[i] == GameScript.ID_l3worm || GameController.PoolEnemyType[i] == GameScript.ID_l3worm2;
+				if (worm && alive[i] && !e.active && GameController.MustBeOnGround) wormsKilled++;
+				alive[i] = e != null && e.active;
+			}
+		}
+		Player.Stop();
+		Assert.True(wormsKilled > 0);
+	}
+
 	[Theory]
 	[InlineData(20, 27, 840, 1)]		// Almas, puis le niveau 0B
 	[InlineData(30, 32, 910, 2)]		// le boss du desert, puis le niveau 0C
