@@ -126,6 +126,8 @@ public static class Prefabs
 			EnemyGroundScript script = Prefab(gc, (string)row[0]).AddComponent<EnemyGroundScript>();
 			for (int i = 1; i < row.Length; i += 2) script.GetType().GetField((string)row[i]).SetValue(script, row[i + 1]);
 		}
+		// the robots' "Rifle" bone in the pose of their animation (missing art)
+		foreach (string robot in new[] { "Robot0Prefab", "Robot1Prefab", "Robot2Prefab", "Robot3Prefab" }) Prefab(gc, robot).AddComponent<RiflePose>();
 		// the hero's plasma gun ray: 20 points (PlasmaGunScript sets them without setting their count)
 		Prefab(gc, "PlasmaGunPrefab").GetComponent<LineRenderer>().SetVertexCount(20);
 		// the hero's side and the enemies' side never hit their own side
@@ -136,5 +138,17 @@ public static class Prefabs
 				foreach (int b in side) Engine.IgnoreLayerCollision(a, b);
 		// the hero's fire passes through the enemies' plain fire (only their missiles, ENEMY_AND_ENENY_OFFENSIF, can be shot down)
 		Engine.IgnoreLayerCollision((int)HEROS_OFF, (int)ENEMY_OFF);
+	}
+}
+
+// The robot's "Rifle" bone as its animation holds it (the animations are missing art): at the hand's height, the weapon that
+// HeroScript.Awake hung on it (muzzle at (0, -10.826, 1.54) of the weapon, OffsetFlare) turned barrel forward. Posed once the weapon is on it.
+public class RiflePose : MonoBehaviour
+{
+	void Start()
+	{
+		Transform rifle = transform.Find("Rifle");
+		rifle.localPosition = new Vector3(0f, -3f, 0f);
+		rifle.localRotation = Quaternion.Euler(-90f, 0f, 0f);
 	}
 }

@@ -93,15 +93,15 @@ public class Level23Tests
 	}
 
 	[Fact]
-	public void OnTheGroundOfLevel3TheHeroShootsTheWormsDownFromAfar()
+	public void OnTheGroundTheHeroShootsTheCrawlersDownFromAfar()
 	{
-		// la zone au sol du point de reprise 6/342 : un L3Mecha, des soldats, puis les vers
-		Reprise.Continue(Reprise.Save(30, 6, 342));
+		// la zone au sol du point de reprise 2/160 du niveau 2 : les crawlers, bas sur pattes (le tir part de la main du heros, vise leur corps)
+		Reprise.Continue(Reprise.Save(20, 2, 160));
 		HeroScript hero = GameController.TheHeroScript;
 		HeroScript.StateRobot[] melee = { HeroScript.StateRobot.ETAT_ROBOT_PUNCH, HeroScript.StateRobot.ETAT_ROBOT_PUNCH2, HeroScript.StateRobot.ETAT_ROBOT_KICK, HeroScript.StateRobot.ETAT_ROBOT_RUN_PUNCH };
 		bool[] alive = new bool[GameController.PoolEnemy.Length];
-		int wormsKilled = 0, calm = 0;
-		for (int f = 0; f < 6000 && wormsKilled == 0; f++)
+		int killed = 0, calm = 0;
+		for (int f = 0; f < 6000 && killed == 0; f++)
 		{
 			// tirer (espace) sans frapper : pas d'appui tant qu'un ennemi est a portee de poing (40) ou l'a ete depuis 2 s
 			foreach (GameObject e in GameController.PoolEnemy)
@@ -113,17 +113,16 @@ public class Level23Tests
 			Engine.SetKey(KeyCode.Space, calm-- <= 0 && f % 20 == 0);
 			Player.Frame();
 			Assert.DoesNotContain(hero.Etat, melee);
-			// au sol, un ver ne disparait que mort
+			// au sol, un ennemi ne disparait que mort
 			for (int i = 0; i < alive.Length; i++)
 			{
 				GameObject e = GameController.PoolEnemy[i];
-				bool worm = GameController.PoolEnemyType[i] == GameScript.ID_l3worm || GameController.PoolEnemyType[i] == GameScript.ID_l3worm2;
-				if (worm && alive[i] && !e.active && GameController.MustBeOnGround) wormsKilled++;
+				if (GameController.PoolEnemyType[i] == GameScript.ID_crawler && alive[i] && !e.active && GameController.MustBeOnGround) killed++;
 				alive[i] = e != null && e.active;
 			}
 		}
 		Player.Stop();
-		Assert.True(wormsKilled > 0);
+		Assert.True(killed > 0);
 	}
 
 	[Theory]
