@@ -29,6 +29,13 @@ public static class Prefabs
 		new Entry("MissilePrefab", HEROS_OFF, 6f, 0f, true),
 		// le canon plasma a ramasser (BonusPlasmaGunScript), pose sur le sol (layer Default)
 		new Entry("BonusPlasmaGunPrefab", (GameController.LAYER)0, 10f, 10f, true),
+		// les bonus a ramasser (BonusScript) : au contact du heros, en vol comme poses sur le sol (le heros a 17 au-dessus) ; sur le layer
+		// qui ne touche que le heros (ENEMY_OFFENSIF), les tirs les traversent
+		new Entry("BonusGoldPrefab", ENEMY_OFF, 20f, 10f, true),
+		new Entry("BonusLifePrefab", ENEMY_OFF, 20f, 10f, true),
+		new Entry("BonusLockPrefab", ENEMY_OFF, 20f, 10f, true),
+		new Entry("BonusPowerPrefab", ENEMY_OFF, 20f, 10f, true),
+		new Entry("BonusShieldPrefab", ENEMY_OFF, 20f, 10f, true),
 		// les tirs ennemis (les missiles se detruisent aussi au tir)
 		new Entry("BulletRedPrefab", ENEMY_OFF, 4f, 0f, true),
 		new Entry("MissileEnemyPrefab", ENEMY_BOTH, 6f, 0f, true),

@@ -93,6 +93,30 @@ public class Level23Tests
 	}
 
 	[Fact]
+	public void OnTheGroundTheHeroWalksOntoTheBonusAKilledEnemyLeftAndTakesIt()
+	{
+		// la zone au sol du point de reprise 6/342 du niveau 3 : frapper l'ennemi au sol le plus proche, puis marcher sur le bonus qu'il laisse
+		Reprise.Continue(Reprise.Save(30, 6, 342), "1 tilt 0 -0.7 -0.7");
+		GameObject bonus = null;
+		int collected = 0, space = 0;
+		for (int f = 0; f < 6000 && collected == 0; f++)
+		{
+			if (bonus == null && GameController.MustBeOnGround)
+				bonus = Closest(GameController.DynamicObject.Where(g => g != null && g.name.StartsWith("Bonus") && !g.name.StartsWith("BonusPlasmaGun")));
+			if (bonus != null && !bonus.active) collected = GameController.Heros_stat_bonus_collected;
+			GameObject enemy = Closest(GameController.PoolEnemy);
+			if (space > 0) space--;
+			else if (bonus != null) Steer(bonus.transform.position, 0f);
+			else if (enemy != null && Steer(enemy.transform.position, 30f)) space = 10;
+			Engine.SetKey(KeyCode.Space, space > 5);
+			Player.Frame();
+		}
+		Player.Stop();
+		Assert.True(bonus != null, "pas de bonus laisse");
+		Assert.Equal(1, collected);
+	}
+
+	[Fact]
 	public void OnTheGroundTheHeroShootsTheCrawlersDownFromAfar()
 	{
 		// la zone au sol du point de reprise 2/160 du niveau 2 : les crawlers, bas sur pattes (le tir part de la main du heros, vise leur corps)
