@@ -355,7 +355,7 @@ public partial class GameController : MonoBehaviour
 			if (fromground == true) {
 				float terrainY = TheTerrainScript.GetBaseY(ref pos);
 				p = pos;
-				p.y += radius + 10.0f;
+				p.y = terrainY + radius + 10.0f;
 				p += md.pathPlane.localToWorldRotation * o;
 			} else {
 				p = pos + (md.pathPlane.localToWorldRotation * o);
