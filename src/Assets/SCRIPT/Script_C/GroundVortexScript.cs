@@ -308,7 +308,6 @@ public class GroundVortexScript : MonoBehaviour
 					NbDisc++;
 				}
 			}
-			DrawDisk(TR);
 					
 			
 			if( !DrawDisk(TR) && NbDisc==3) // ending
