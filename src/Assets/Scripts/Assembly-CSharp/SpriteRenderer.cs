@@ -1715,6 +1715,11 @@ public class SpriteRenderer : MonoBehaviour
         Vector3 cameraSpacePos = cachedCameraMatrix.MultiplyVector(universePosition);
         int meshIdx = drawData[spriteIndex].meshIndex + drawData[spriteIndex].sprInfo.textureIndex;
         int vertexIndex = GetVertexIndex(meshIdx);
+        if (vertexIndex < 0)
+        {
+            return vertexIndex;
+        }
+
         boxCorners[0].x = (0f - drawData[spriteIndex].sprInfo.referencePixel.x) * scale.x;
         boxCorners[0].y = drawData[spriteIndex].sprInfo.referencePixel.y * scale.y;
         boxCorners[0].z = 0f;
