@@ -1249,7 +1249,7 @@ public class Boss4Script : MonoBehaviour
             }
             if (ChannelLocked >= 0)
             {
-                GameController.PoolAudioSource[ChannelLocked].audio.volume = volume;
+                GameController.PoolAudioSource[ChannelLocked].audio.volume = volume * GameController.DataOption.SfxVolume;
                 GameController.PoolAudioSource[ChannelLocked].audio.pitch =turbinesound;
                 GameController.PoolAudioSource[ChannelLocked].transform.position = TheLaser.transform.position;
             }
