@@ -11,14 +11,14 @@ public struct BoundingSphere {
     return false;
   }
   public bool Intersects ( BoundingSphere sphere ) {
-    float distanceToCheckAgainst = sphereSquareRadius + sphere.radiusSquared;
+    float distanceToCheckAgainst = (sphereRadius + sphere.radius) * (sphereRadius + sphere.radius);
     float distance = MathFcns.CalculateDistanceNoSqrt(center,sphere.center);
     if (distance < distanceToCheckAgainst)
       return true;
     return false;
   }
   public bool Intersects ( UnityEngine.Vector3 point, float radius ) {
-    float distanceToCheckAgainst = sphereSquareRadius + (radius * radius);
+    float distanceToCheckAgainst = (sphereRadius + radius) * (sphereRadius + radius);
     float distance = MathFcns.CalculateDistanceNoSqrt(center,point);
     if (distance < distanceToCheckAgainst)
       return true;
