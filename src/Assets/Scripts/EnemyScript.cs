@@ -421,7 +421,7 @@ public class EnemyScript : MonoBehaviour {
 						break;
 						
 					case OP_fly_straight: // "sDiDj10rkk"; // d.rel
-						FlyingPatternCurrentParam=transform.InverseTransformPoint(0f,0f,100000f);
+						FlyingPatternCurrentParam=transform.TransformPoint(0f,0f,100000f);
 
 						NextDestinationTimeout=FlyingPattern[FlyingPatternIndex+1];					
 
@@ -818,6 +818,7 @@ public class EnemyScript : MonoBehaviour {
 		k=0.5f+k/1000f;
 		float k2=Mathf.Abs(Quaternion.Angle(NewRot,RotMovement));
 		if (k2>0f) k2=60f/k2;
+		else k2=1f;
 		if (k2>1f) k2=1f;
 
 		RotMovement=Quaternion.Lerp(RotMovement,NewRot, 2f*tf);
