@@ -1190,8 +1190,8 @@ public partial class HeroScript : MonoBehaviour
 	    	
 	    	CannonRotation = 0;
 	    	
-	    	TheCannon[0].transform.position = transform.InverseTransformPoint(-500, 0, 0);
-	    	TheCannon[1].transform.position = transform.InverseTransformPoint(500, 0, 0);
+	    	TheCannon[0].transform.position = transform.TransformPoint(-500, 0, 0);
+	    	TheCannon[1].transform.position = transform.TransformPoint(500, 0, 0);
 
 	    	TheCannon[0].transform.rotation = transform.rotation;
 	    	TheCannon[1].transform.rotation = transform.rotation;
