@@ -22,7 +22,6 @@ public static class level5script
 
 			GameController.StaticAndDynamicReferenceIndex[i] = -1;
 			
-			GameController.DebrisGeneratorIndex[i] = -1;
 			indexDebBase = 0;
 			
 			switch(GameController.CurrentStaticAndDynamic[i].itemId)
