@@ -538,7 +538,7 @@ public class LevelPathManager
         float t_calcEnter = 0.0f;
         if (prevBehindPercentage - currentPercentage > 0.0f)
         {
-          t_calcEnter = (prevBehindPercentage - percentage) / (prevBehindPercentage - currentPercentage);
+          t_calcEnter = (percentage - currentPercentage) / (prevBehindPercentage - currentPercentage);
         }
 
         InterpolatePlane (levelPath.pathPoints[currentIndex], levelPath.pathPoints[currentIndex + 1], currentIndex, currentIndex + 1, t_calcEnter, ref pathPlane);
@@ -594,7 +594,7 @@ public class LevelPathManager
         float t_calcEnter = 0.0f;
         if (prevBehindDistance - currentDistance > 0.0f)
         {
-          t_calcEnter = (prevBehindDistance - distance) / (prevBehindDistance - currentDistance);
+          t_calcEnter = (distance - currentDistance) / (prevBehindDistance - currentDistance);
         }
 
         InterpolatePlane (levelPath.pathPoints[currentIndex], levelPath.pathPoints[currentIndex + 1], currentIndex, currentIndex + 1, t_calcEnter, ref pathPlane);
@@ -680,7 +680,7 @@ public class LevelPathManager
         {
           if (startingIndex + 1 >= levelPath.numPathPoints - 1)
           {
-            startingIndex = levelPath.numPathPoints - 1;
+            startingIndex = levelPath.numPathPoints - 2;
             foundCalc = true;
           }
           else
