@@ -61,7 +61,7 @@ public class RockScript : MonoBehaviour
 		IsVisible=true;
 	}
 	
-	void OnBecamseInvisible() 
+	void OnBecameInvisible() 
 	{
 		IsVisible=false;
 	}
