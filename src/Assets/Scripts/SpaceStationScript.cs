@@ -225,6 +225,7 @@ float scalemax;
 			break;
 		case 2:
 			lock_ok=true;
+			Touchable=true;
 			break;
 		}
 		if(Flat_R>=0 && GameController.TheCameraScript.JumpInProgress==false){
@@ -278,6 +279,7 @@ for(n=0;n<NbWeakPoint;n++){
 }
 		GameController.BossEnergieCurrent=Life;
 for(n=0;n<NbWeakPoint;n++){
+			Life-=CurrentDamage[n];
 			CurrentDamage[n]=0;
 			CurrentDamageEject[n]=false;
 			CurrentDamageFlamme[n]=false;
