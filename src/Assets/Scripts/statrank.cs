@@ -645,8 +645,11 @@ public static class StatRankScript
         MonoBehaviour.DestroyImmediate(SpritePlanet); SpritePlanet = null;
 
 
-        GameController.LensFlareLight.light.enabled = false;
-        GameController.LensFlareLight.active = false;
+        if (GameController.LensFlareLight)
+        {
+            GameController.LensFlareLight.light.enabled = false;
+            GameController.LensFlareLight.active = false;
+        }
 
         GameController.GCO.PreInstallSpriteOverlay(-1);
 
