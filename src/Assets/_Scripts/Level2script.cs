@@ -18,7 +18,6 @@ public static class level2script
         {
             theobj = null;
             GameController.StaticAndDynamicReferenceIndex[i] = -1;
-            GameController.DebrisGeneratorIndex[i] = -1;
             int nbChildren = 0;
             switch (GameController.CurrentStaticAndDynamic[i].itemId)
             {
