@@ -1364,6 +1364,7 @@ public class Boss3Script : MonoBehaviour
 			}				
 			else
 			{
+				w1=0;
 				if (nbimpact>1)
 					w2=(GameController.VblCounter_Display%nbimpact);
 				for (w3 = 0; w3 < NbWeakPoint; w3++) 
@@ -1371,7 +1372,7 @@ public class Boss3Script : MonoBehaviour
 					
 					if (ImpactShaderColor[w3].a>0) 
 					{
-						if (w3==w2)
+						if (w1==w2)
 						{
 							ImpactShaderImpact[w3]=WeakPoint[w3].collider.bounds.center;
 							SphereCollider ee=WeakPoint[w3].collider as SphereCollider;
@@ -1387,7 +1388,7 @@ public class Boss3Script : MonoBehaviour
 								cs.SetShaderBossImpact(ImpactShaderColor[w3],ImpactShaderImpact[w3],ImpactShaderAttenuation[w3]);
 							}
 						}
-						w2++;
+						w1++;
 				
 						ImpactShaderColor[w3].a-=ft*0.08f*100;
 						if (ImpactShaderColor[w3].a<0)
