@@ -525,7 +525,7 @@ public class DebrisMeshGenerator
     private void CalculateReferencePoints(ref DebrisMeshHolder holder, ref int currentProcessedVertices)
     {
         int idx = 0;
-        float deltaRadians = 360.0f / holder.numToGenerate; // Spreads the reference points on a circle around the center of mass (on the plane defined by Y & Z axis)
+        float deltaRadians = (360.0f * Mathf.Deg2Rad) / holder.numToGenerate; // Spreads the reference points on a circle around the center of mass (on the plane defined by Y & Z axis)
         float distanceToUse;
         for (int i = 0; i < holder.childList.Length; i++)
         {
