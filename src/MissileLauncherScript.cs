@@ -53,7 +53,7 @@ public class MissileLauncherScript : MonoBehaviour {
 	}
 	
 
-	void	OnBecamseInvisible(){
+	void	OnBecameInvisible(){
 		IsVisible=false;
 		DelayShoot=0;
 	
