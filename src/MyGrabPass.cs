@@ -7,5 +7,6 @@ public class MyGrabPass : MonoBehaviour
 		void OnRenderImage(RenderTexture source, RenderTexture destination)
 		{
 				Graphics.Blit(source, Grabtexture);
+				Graphics.Blit(source, destination);
 		}
 }
