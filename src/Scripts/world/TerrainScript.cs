@@ -303,8 +303,8 @@ public class TerrainScript : MonoBehaviour
 
         if (border < 0)
         {
-            mapx = case_tempx % 9;
-            mapz = case_tempz % 9;
+            mapx = (case_tempx - 3000 + 1000000) % 9;
+            mapz = (case_tempz - 3000 + 1000000) % 9;
             border = MiniMap[mapx, mapz];
         }
 
@@ -440,8 +440,8 @@ public class TerrainScript : MonoBehaviour
 
         if (border < 0)
         {
-            mapx = case_tempx % 9;
-            mapz = case_tempz % 9;
+            mapx = (case_tempx - 3000 + 1000000) % 9;
+            mapz = (case_tempz - 3000 + 1000000) % 9;
             border = MiniMap[mapx, mapz];
         }
 
