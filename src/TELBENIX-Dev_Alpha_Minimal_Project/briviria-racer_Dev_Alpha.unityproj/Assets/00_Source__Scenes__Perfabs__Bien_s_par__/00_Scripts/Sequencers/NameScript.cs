@@ -590,6 +590,7 @@ public static class NameScript
             float spacing = 360.0f / ((float)(NameScript.fontGameObjects.Length));
             float tar = (float)(spacing * i);
             tar = Mathf.Abs(tar - ang);
+            tar = Mathf.Min(tar, 360.0f - tar);
             if (tar < smallestDifference)
             {
                 smallestDifference = tar;
