@@ -359,8 +359,10 @@ public static class TitleScript{
 		Object.DestroyImmediate(SpritePlanet);
 		SpritePlanet=null;
 		
-		GameController.LensFlareLight.light.enabled=false;
-		GameController.LensFlareLight.active=false;
+		if(GameController.LensFlareLight!=null){
+			GameController.LensFlareLight.light.enabled=false;
+			GameController.LensFlareLight.active=false;
+		}
 		
 		if(GameByJoystick){
 			GameByJoystick=false;
