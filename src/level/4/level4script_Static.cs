@@ -18,7 +18,6 @@ public static class level4script
 		{
 			TheObject=null; //no object
 			GameController.StaticAndDynamicReferenceIndex[i]=-1;
-			GameController.DebrisGeneratorIndex[i]=-1;
 			NewDebrisIndex=0; //no debris
 			switch(GameController.CurrentStaticAndDynamic[i].itemId)
 			{
