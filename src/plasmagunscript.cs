@@ -128,9 +128,9 @@ public class PlasmaGunScript : MonoBehaviour {
 		{
 			VCs=null;
 		}
-		VC.SetActiveRecursively(true);
+		if (VC!=null) VC.SetActiveRecursively(true);
 		
-		VCs.Init(BaseObject.ObjectType.ROCK,transform.position,40,414,0.1f,101,-1,0);
+		if (VCs!=null) VCs.Init(BaseObject.ObjectType.ROCK,transform.position,40,414,0.1f,101,-1,0);
 		
 		SoundPitch=0.5f;
 	}
