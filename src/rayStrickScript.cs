@@ -124,6 +124,7 @@ public class RayStrickScript : MonoBehaviour {
 		if (VC==null)
 		{
 			VC=GameController.GetVirtualCollisionFromPool();
+			if (VC==null) return;
 			VCs=VC.GetComponent<VirtualCollisionScript>();
 			VC.SetActiveRecursively(true);
 			VCs.Init(BaseObject.ObjectType.ROCK,pos,radius,926,0,-1,-1,1.0f);
