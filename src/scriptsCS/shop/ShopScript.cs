@@ -1348,6 +1348,7 @@ public static class ShopScript
 				if(BuyButtonPressed&&!touchRebound)
 				{
 					BuyCurrentItem();
+					touchRebound=true;
 				}
 				
 				atPosition.x-=790;
