@@ -2117,7 +2117,7 @@ public static class OptionScript
 			rebound += 4 + 8;
 		}
 		else
-			rebound -= 4 + 8;
+			rebound &= ~(uint)(4 + 8);
 		return defVal;
 	}
 
