@@ -209,7 +209,7 @@ float vol;
 				GameController.PoolAudioSource[ChannelLocked].audio.Play();
 			}
 			if(ChannelLocked>=0){
-				GameController.PoolAudioSource[ChannelLocked].audio.volume=vol;
+				GameController.PoolAudioSource[ChannelLocked].audio.volume=vol*GameController.DataOption.SfxVolume;
 				GameController.PoolAudioSource[ChannelLocked].transform.position=pos;
 			}
 			SlideCpt=Mathf.Lerp(SlideCpt,0,dt_real*2);

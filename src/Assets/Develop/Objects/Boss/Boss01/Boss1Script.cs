@@ -1455,7 +1455,7 @@ public class Boss1Script : MonoBehaviour {
 			}
 			if (ChannelLocked>=0)
 			{
-				GameController.PoolAudioSource[ChannelLocked].audio.volume=volume;
+				GameController.PoolAudioSource[ChannelLocked].audio.volume=volume*GameController.DataOption.SfxVolume;
 				GameController.PoolAudioSource[ChannelLocked].audio.pitch=turbinesound;
 				GameController.PoolAudioSource[ChannelLocked].transform.position=ZeSphere.transform.position;
 			}
