@@ -18,7 +18,6 @@ public static class level1script {
 		for ( i = 0; i < nbsecond; ++i ) {
 			staticOrDynamic = null;
 			GameController.StaticAndDynamicReferenceIndex[i] = -1;
-			GameController.DebrisGeneratorIndex[i] = -1;
 			int nbDebrisJet = 0;
 			switch ( GameController.CurrentStaticAndDynamic[i].itemId ) {
 			case 0: staticOrDynamic = GameController.GCO.ArcDeTriomphePrefab; break;
