@@ -81,7 +81,7 @@ public class GameControllerTests
 	}
 
 	[Fact]
-	public void DownHeldInTheShopMovesOneLineAndSpaceHeldBuysOneItem()
+	public void DownHeldInTheShopMovesOneLineAndSpaceOrATouchHeldBuysOneItem()
 	{
 		// une partie sauvee au dernier point de reprise avant Orbis, avec 100 pieces d'or ; espace quitte les stats
 		string data = Reprise.Save(10, 42, 940);
@@ -97,7 +97,16 @@ public class GameControllerTests
 			Engine.SetKey(KeyCode.Space, f >= 60);
 			Player.Frame();
 		}
-		Player.Stop();
 		Assert.Equal(90, GameController.Heros_Gold);
+
+		// puis un doigt tenu 150 frames sur le bouton d'achat : un achat de plus
+		Engine.SetKey(KeyCode.Space, false);
+		for (int f = 0; f < 150; f++)
+		{
+			Engine.SetTouches(Engine.MakeTouch(0, new Vector2(840, Screen.height - 360), TouchPhase.Stationary));
+			Engine.Frame();
+		}
+		Player.Stop();
+		Assert.Equal(80, GameController.Heros_Gold);
 	}
 }

@@ -146,16 +146,32 @@ public class Level01Tests
 	}
 
 	[Fact]
-	public void TheHerosDeathLeadsToTheNameEntry()
+	public void TheHerosDeathLeadsToTheNameEntryWhereATapOnTheWheelPicksA()
 	{
-		StartLevel(10);
-		Run(400);
+		// il tire et verrouille jusqu'a un score qui entre au tableau local (plus de 5000), puis il meurt
+		StartLevel(10, FireAndLock(2400));
+		Run(2500);
 		GameController.Heros_Shield = 0;
 		GameController.Heros_Energy = 1;
 		GameController.TheHeros.SendMessage("ApplyDamage", new ColInfo(100, GameController.TheHeros.transform.position, GameController.TheHeros));
 		for (int f = 0; f < 3000 && GameController.PhaseGame == GameController.PHASE_GAME.PHASE_game; f++) Player.Frame();
 		Assert.Equal(0, GameController.Heros_Energy);
 		Assert.Equal(GameController.PHASE_GAME.PHASE_name, GameController.PhaseGame);
+
+		// un doigt pose sur la roue des lettres sans glisser, puis le bouton de validation : la lettre A s'ajoute, la saisie continue
+		Run(120);
+		Tap(640, 500);
+		Tap(640, 675);
+		Run(60);
+		Assert.Equal(GameController.PHASE_GAME.PHASE_name, GameController.PhaseGame);
+	}
+
+	static void Tap(float x, float y)
+	{
+		Engine.SetTouches(Engine.MakeTouch(0, new Vector2(x, Screen.height - y), TouchPhase.Began));
+		Engine.Frame();
+		Engine.SetTouches();
+		Engine.Frame();
 	}
 
 	[Fact]
