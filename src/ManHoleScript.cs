@@ -171,6 +171,7 @@ public class ManHoleScript : MonoBehaviour
 				if(VC==null) 
 				{
 					VC=GameController.GetVirtualCollisionFromPool();
+					if(VC==null) return;
 					VCs=VC.GetComponent<VirtualCollisionScript>();
 					VC.SetActiveRecursively(true);
 					

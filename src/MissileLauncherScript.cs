@@ -339,10 +339,12 @@ public class MissileLauncherScript : MonoBehaviour {
 	
 			if (VC==null) {
 				VC=GameController.GetVirtualCollisionFromPool();
-				VCs=(VirtualCollisionScript) VC.GetComponent(typeof (VirtualCollisionScript));
-				VC.SetActiveRecursively(true);
+				if (VC!=null) {
+					VCs=(VirtualCollisionScript) VC.GetComponent(typeof (VirtualCollisionScript));
+					VC.SetActiveRecursively(true);
 		
-				VCs.Init(8192,pos,10,5,0,-1);
+					VCs.Init(8192,pos,10,5,0,-1);
+				}
 			}
 			
 			if (VC!=null) VCs.Run(pos,10,true);

@@ -417,10 +417,13 @@ public class L3ShooterScript : MonoBehaviour
 			if (VC == null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent<VirtualCollisionScript>();
-				VC.SetActiveRecursively(true);
+				if (VC != null)
+				{
+					VCs = VC.GetComponent<VirtualCollisionScript>();
+					VC.SetActiveRecursively(true);
 
-				VCs.Init(8192,pos,10,5,0,-1,-1 ,1);
+					VCs.Init(8192,pos,10,5,0,-1,-1 ,1);
+				}
 			}
 			if (VC != null)
 			{

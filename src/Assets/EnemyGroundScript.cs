@@ -1374,6 +1374,7 @@ public class EnemyGroundScript : MonoBehaviour {
 		if(VC == null)
 		{
 			VC = GameController.GetVirtualCollisionFromPool();
+			if(VC == null) return;
 			VCs = VC.GetComponent<VirtualCollisionScript>();
 			VC.SetActiveRecursively(true);
 			VCs.Init(4096+0 , pos , radius , force , delay , sound , typeimpact , scale);

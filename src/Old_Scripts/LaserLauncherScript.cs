@@ -531,10 +531,13 @@ public class LaserLauncherScript : MonoBehaviour
 			if (VC==null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent<VirtualCollisionScript>();
+				if (VC!=null)
+				{
+					VCs = VC.GetComponent<VirtualCollisionScript>();
 				
-				VC.SetActiveRecursively(true);
-				VCs.Init(8192, TheCannonPos, 10.0f, 5,0.0f ,-1,-1,1.0f);
+					VC.SetActiveRecursively(true);
+					VCs.Init(8192, TheCannonPos, 10.0f, 5,0.0f ,-1,-1,1.0f);
+				}
 				
 				
 			}

@@ -618,6 +618,7 @@ public class Boss5Script: MonoBehaviour
                 if (VC == null) 
                 {
                         VC=GameController.GetVirtualCollisionFromPool();
+                        if (VC == null) return;
                         VCs = VC.GetComponent<VirtualCollisionScript>();
                         VC.SetActiveRecursively(true);
                         VCs.Init(4096u, pos, radius, force,delay,sound,typeimpact,scale); 

@@ -435,17 +435,19 @@ public class L5ShooterScript : MonoBehaviour {
 			NeedActiveCollision--;
 			if (VC == null) {
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent<VirtualCollisionScript>();
-				VC.SetActiveRecursively(true);
-				VCs.Init(8192u, 
-				         PosVirtualShoot, 
-				         10f, 
-				         5, // retard
-				         0,
-				         -1, // id
-				         -1, // index
-				         1.0f
-				         );
+				if (VC != null) {
+					VCs = VC.GetComponent<VirtualCollisionScript>();
+					VC.SetActiveRecursively(true);
+					VCs.Init(8192u, 
+					         PosVirtualShoot, 
+					         10f, 
+					         5, // retard
+					         0,
+					         -1, // id
+					         -1, // index
+					         1.0f
+					         );
+				}
 			}
 			
 			if (VC != null) {

@@ -337,9 +337,12 @@ public class Boss4Script : MonoBehaviour
         if (FlameVC[IndexFlame] == null)
         {
             FlameVC[IndexFlame] = GameController.GetVirtualCollisionFromPool();
-            FlameVCs[IndexFlame] = FlameVC[IndexFlame].GetComponent<VirtualCollisionScript>();
-            FlameVC[IndexFlame].SetActiveRecursively(true);
-            FlameVCs[IndexFlame].Init(0x1000, pos, 40, 0x85, 1f,-1,-1,1.0f);
+            if (FlameVC[IndexFlame] != null)
+            {
+                FlameVCs[IndexFlame] = FlameVC[IndexFlame].GetComponent<VirtualCollisionScript>();
+                FlameVC[IndexFlame].SetActiveRecursively(true);
+                FlameVCs[IndexFlame].Init(0x1000, pos, 40, 0x85, 1f,-1,-1,1.0f);
+            }
         }
         FlamePos[IndexFlame] = pos;
         FlameStep[IndexFlame] = step;
@@ -553,6 +556,7 @@ public class Boss4Script : MonoBehaviour
         if (VC == null)
         {
             VC = GameController.GetVirtualCollisionFromPool();
+            if (VC == null) return;
             VCs = VC.GetComponent<VirtualCollisionScript>();
             VC.SetActiveRecursively(true);
             VCs.Init(0x1000, pos, radius, force, delay,sound,typeimpact,scale);

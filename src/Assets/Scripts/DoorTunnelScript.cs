@@ -96,6 +96,7 @@ public class DoorTunnelScript : MonoBehaviour {
 		if (NeedActiveCollision > 0) {
 			if (VC == null) {
 				VC = GameController.GetVirtualCollisionFromPool();
+				if (VC == null) return;
 				VCs = VC.GetComponent<VirtualCollisionScript>();
 				VC.SetActiveRecursively(true);
 				VCs.Init(16384u, cp, 200, 0, 0, -1, -1, 1.0f);

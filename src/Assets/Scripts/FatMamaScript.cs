@@ -291,9 +291,12 @@ public class FatMamaScript : MonoBehaviour
 			if (VC == null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent<VirtualCollisionScript>();
-				VC.SetActiveRecursively(true);
-				VCs.Init(4096, PosCollision, 200, Force, 0, -1, -1, 1.0f);
+				if (VC != null)
+				{
+					VCs = VC.GetComponent<VirtualCollisionScript>();
+					VC.SetActiveRecursively(true);
+					VCs.Init(4096, PosCollision, 200, Force, 0, -1, -1, 1.0f);
+				}
 			}
 			if (VC != null)
 			{

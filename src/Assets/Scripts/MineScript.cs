@@ -223,9 +223,12 @@ public class MineScript : MonoBehaviour
 		if (VC==null)
 			{
 			VC=GameController.GetVirtualCollisionFromPool();
-			VCs=VC.GetComponent<VirtualCollisionScript>();
-			VC.SetActiveRecursively(true);
-			VCs.Init(4096,NewPosition,20f,389,0f,-1,-1,1);
+			if (VC!=null)
+			{
+				VCs=VC.GetComponent<VirtualCollisionScript>();
+				VC.SetActiveRecursively(true);
+				VCs.Init(4096,NewPosition,20f,389,0f,-1,-1,1);
+			}
 			}
 		if (VC!=null)
 			VCs.Run(NewPosition,20,true);

@@ -420,9 +420,12 @@ public class RockScript : MonoBehaviour
 			if (VC==null)
 			{
 				VC=GameController.GetVirtualCollisionFromPool();
-				VCs=VC.GetComponent<VirtualCollisionScript>();
-				VC.SetActiveRecursively(true);
-				VCs.Init( 8192u , pos, 10, 5, 0, -1, -1, 1.0f) ;
+				if (VC!=null)
+				{
+					VCs=VC.GetComponent<VirtualCollisionScript>();
+					VC.SetActiveRecursively(true);
+					VCs.Init( 8192u , pos, 10, 5, 0, -1, -1, 1.0f) ;
+				}
 			}
 			if (VC!=null)
 				VCs.Run(pos, 10, true);

@@ -306,6 +306,7 @@ public partial class HeroScript:MonoBehaviour{
 		if (VC == null)
 		{
 			VC = GameController.GetVirtualCollisionFromPool();
+			if (VC == null) return;
 			VCs = VC.GetComponent<VirtualCollisionScript>();
 			VC.SetActiveRecursively(true);
 			VCs.Init(8192u,pos,radius,force,delay,sound,typeimpact,scale);

@@ -364,9 +364,12 @@ public class AntennaScript : MonoBehaviour {
 			if (VC == null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent <VirtualCollisionScript >() ;
-				VC.SetActiveRecursively(true);
-				VCs.Init(8192u,MyPos,10.0f,5,0,-1,-1,1.0f);		
+				if (VC != null)
+				{
+					VCs = VC.GetComponent <VirtualCollisionScript >() ;
+					VC.SetActiveRecursively(true);
+					VCs.Init(8192u,MyPos,10.0f,5,0,-1,-1,1.0f);		
+				}
 			}
 			
 			if (VC != null)

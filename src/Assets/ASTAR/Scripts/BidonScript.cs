@@ -319,9 +319,12 @@ public class BidonScript : MonoBehaviour {
 			if (VC == null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent <VirtualCollisionScript >() ;
-				VC.SetActiveRecursively(true);
-				VCs.Init(8192u,MyPos,10.0f,115 + 274,0,-1,-1,1.0f);		
+				if (VC != null)
+				{
+					VCs = VC.GetComponent <VirtualCollisionScript >() ;
+					VC.SetActiveRecursively(true);
+					VCs.Init(8192u,MyPos,10.0f,115 + 274,0,-1,-1,1.0f);		
+				}
 			}
 			
 			if (VC != null)

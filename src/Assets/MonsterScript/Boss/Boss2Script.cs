@@ -538,6 +538,7 @@ public class Boss2Script : MonoBehaviour
         if (VC == null)
         {
             VC = GameController.GetVirtualCollisionFromPool();
+            if (VC == null) return;
             VCs = VC.GetComponent<VirtualCollisionScript>();
 
             VC.SetActiveRecursively(true);

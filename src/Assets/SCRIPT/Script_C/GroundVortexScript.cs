@@ -141,6 +141,7 @@ public class GroundVortexScript : MonoBehaviour
 		if( VC==null )
 		{
 			VC = GameController.GetVirtualCollisionFromPool();
+			if( VC==null ) return;
 			VCs = VC.GetComponent<VirtualCollisionScript>();
 			VC.SetActiveRecursively(true);
 			VCs.Init(8192u,pos, radius, 956, 0f, -1, -1, 1f);

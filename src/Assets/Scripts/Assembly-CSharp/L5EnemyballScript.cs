@@ -511,9 +511,12 @@ public class L5EnemyballScript : MonoBehaviour
 			if (VC == null)
 			{
 				VC = GameController.GetVirtualCollisionFromPool();
-				VCs = VC.GetComponent<VirtualCollisionScript>();
-				VC.SetActiveRecursively(true);
-				VCs.Init(4096u, position, 15f, 128 | Force, 1f);
+				if (VC != null)
+				{
+					VCs = VC.GetComponent<VirtualCollisionScript>();
+					VC.SetActiveRecursively(true);
+					VCs.Init(4096u, position, 15f, 128 | Force, 1f);
+				}
 			}
 			if (VC != null)
 			{

@@ -471,6 +471,7 @@ public class Boss3Script : MonoBehaviour
 		if (VC==null)
 		{
 			VC=GameController.GetVirtualCollisionFromPool();
+			if (VC==null) return;
 			VCs= VC.GetComponent(typeof(VirtualCollisionScript)) as  VirtualCollisionScript;
 		 	uint i=4096;
 		 

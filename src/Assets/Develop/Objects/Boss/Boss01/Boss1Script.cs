@@ -522,6 +522,7 @@ public class Boss1Script : MonoBehaviour {
 		if (VC==null)
 		{
 			VC=GameController.GetVirtualCollisionFromPool();
+			if (VC==null) return;
 			VCs=VC.GetComponent<VirtualCollisionScript>();
 			VC.SetActiveRecursively(true);
 			
