@@ -1,4 +1,4 @@
-// Stands in for the missing prefabs' data that the jobs need (layer, sphere collider, a model) and the project's layer collision matrix.
+// Stands in for the missing prefabs' data that the game's scripts rely on (layer, sphere collider, a model) and the project's layer collision matrix.
 using System.Reflection;
 using UnityEngine;
 
