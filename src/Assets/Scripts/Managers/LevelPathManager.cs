@@ -101,7 +101,7 @@ public class LevelPathManager
       return didClamp;
     }
 
-    static public bool ClampPositionToPathCircle(MovementPathData pathData, Vector3 pathPos, ref Quaternion outRotationToIntersection, float percPath)
+    static public bool ClampPositionToPathCircle(MovementPathData pathData, ref Vector3 pathPos, ref Quaternion outRotationToIntersection, float percPath)
     {
       bool didClamp = false;
       Vector3 localSpace = pathPos - pathData.pathPlane.planeCenter;
@@ -156,7 +156,7 @@ public class LevelPathManager
       return didClamp;
     }
 
-    public void MapWorld2Rel(MovementPathData pathData, Vector3 pathPos, Vector4 relXY)
+    public void MapWorld2Rel(MovementPathData pathData, Vector3 pathPos, ref Vector4 relXY)
     {
         Vector3 localSpace = pathPos - pathData.pathPlane.planeCenter;
         Vector3 localSpacePoint = pathData.pathPlane.worldToLocalRotation * localSpace;
